@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using System.Windows.Threading;
+using DorraRo.Controls;
+using DorraRo.WelnelorCore;
+using DorraRo.WelnelorCore.Web.Implementations.WelnelorAPI;
+
+namespace DorraRo.Helpers
+{
+    /// <summary>
+    /// Polls the tracking service on a timer and pops a notification window when the tracked-item
+    /// count grows between two ticks.
+    /// </summary>
+    public class NotificationsHelper
+    {
+        public DispatcherTimer Timer { get; }
+        private int _itemCount;
+        public TimeSpan CheckInterval { get; set; } = new TimeSpan(0, 0, 30);
+        private NotificationWindow _notification;
+
+        public NotificationsHelper()
+        {
+            // The interval is copied once here, so setting CheckInterval later does not change the
+            // running timer.
+            Timer = new DispatcherTimer {Interval = CheckInterval};
+            Timer.Tick += Timer_Tick;
+        }
+
+        private void Notification_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            EmailTrackingDetail logger = new EmailTrackingDetail(string.Empty);
+            logger.CheckNotifications();
+            // Opens the first entry of the refreshed collection, not necessarily the one shown in
+            // the window.
+            TrackingDetail detail = logger.GetTrackingCollection().First();
+            logger.ViewEmail(detail.ClientExtId, detail.Code, 0);
+            _notification.Close();
+        }
+
+        private async Task<TrackingRequestTemplate> CheckNotifications()
+        {
+            var res = await IWelnelorAPIFactory.GetAPI().GetTrackingItems(6, 0);
+
+            return res.IsSuccess ? await res.Result() : new TrackingRequestTemplate();
+        }
+
+        private async void Timer_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                var r = await CheckNotifications();
+                var item = r.ItemCount;
+                // The first successful tick only records a baseline, because _itemCount starts at
+                // 0; a rise from 0 never shows a window.
+                if (_itemCount > 0 && item > _itemCount)
+                {
+                    try
+                    {
+                        _notification = new NotificationWindow();
+                        _notification.MouseLeftButtonDown += Notification_MouseLeftButtonDown;
+                        // The first tracking detail is treated as the newest open shown in the
+                        // window.
+                        var trackingObject = r.TrackingDetails.FirstOrDefault();
+
+                        _notification.SetParameter(trackingObject.Subject,
+                            trackingObject.Recipients, GetLocation(trackingObject), GetDate(trackingObject));
+                        _notification.ShowActivated = false;
+                        _notification.Show();
+                    }
+                    catch (Exception ex)
+                    {
+                        WelnelorUtils.LogWriter($"cannot open notification: {ex.GetType()}", MessageSource.Tracking, ex);
+                    }
+                }
+                // The count is stored even when no window was shown, so each rise triggers one
+                // notification only.
+                _itemCount = item;              
+            }
+            catch (Exception ex)
+            {
+                WelnelorUtils.LogWriter($"Notification exception: {ex.GetType()}", MessageSource.Tracking, ex);
+            }
+        }
+
+        private string GetLocation(TrackingDetail trackingObject)
+        {
+            StringBuilder sb = new StringBuilder();            
+            // Assumes the detail has at least one log entry; an empty Log throws.
+            if (!string.IsNullOrEmpty(trackingObject.Log.First().State))
+                sb.Append(trackingObject.Log.First().State).Append(" ,");
+            if (!string.IsNullOrEmpty(trackingObject.Log.First().City))
+                sb.Append(trackingObject.Log.First().City);
+            return sb.ToString();
+        }
+
+        private string GetDate(TrackingDetail trackingObject)
+        {
+            // This sets the culture of the whole UI thread to en-US, so the else branch below is
+            // never taken.
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            var cultureInfo = Thread.CurrentThread.CurrentCulture;
+            var res = "";
+            if (cultureInfo.Name == "en-US")
+                res = WelnelorUtils.UnixTimeStampToDateTime(trackingObject.Log.First().Date).ToString("MM-dd-yyyy");
+            else
+                res = WelnelorUtils.UnixTimeStampToDateTime(trackingObject.Log.First().Date).ToString("dd-MM-yyyy");
+            return res;
+        }
+    }
+}
