@@ -19,12 +19,12 @@ namespace DorraRo
         public LatestEmail latestEmail { get; set; }
         public bool editDisabled { get; set; }
         /// <summary>
-        /// Links use Link7, while Link8 below is not referenced by any shown model.
+        /// Links use Link7, while Link below is the link of lead and contact records.
         /// </summary>
         public List<Link7> links { get; set; }
     }
 
-    public class Link8
+    public class Link
     {
         public string rel { get; set; }
         public string href { get; set; }

@@ -24,6 +24,12 @@ namespace DorraRo
         public int id { get; set; }
     }
 
+    public class Link6
+    {
+        public string rel { get; set; }
+        public string href { get; set; }
+    }
+
     public class Link7
     {
         public string rel { get; set; }

@@ -38,7 +38,7 @@ namespace DorraRo.Helpers
 
         public static string GetUnsubscribeLinkByAddress(string address)
         {
-            var emailDetailCollection = WelnelorRequest.GetEmailDetailList(address);
+            var emailDetailCollection = WelnelorRequest.GetEmailDetailList(address, string.Empty);
 
             return emailDetailCollection.FirstOrDefault()?.UnsubscribeLink ?? string.Empty;
         }

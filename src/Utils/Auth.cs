@@ -108,8 +108,8 @@ namespace DorraRo.Utils
                 WelnelorConfig.Userid = xmlDoc.SelectSingleNode("/UserProfile/userId").InnerText;
                 WelnelorConfig.UserName = xmlDoc.SelectSingleNode("/UserProfile/username").InnerText;
                 WelnelorConfig.Token = xmlDoc.SelectSingleNode("/UserProfile/token").InnerText;
-                if(xmlDoc.SelectSingleNode("/UserProfile/name") != null)
-                    WelnelorConfig.ProfileName = xmlDoc.SelectSingleNode("/UserProfile/name").InnerText;
+                if(xmlDoc.SelectSingleNode("/UserProfile/profileName") != null)
+                    WelnelorConfig.ProfileName = xmlDoc.SelectSingleNode("/UserProfile/profileName").InnerText;
             }
             catch (System.Exception ex)
             {

@@ -39,6 +39,23 @@ namespace DorraRo.WelnelorCore.Web.Implementations.WebRequestBuilding
 		protected override HttpVerb HttpVerb() { return WebRequestBuilding.HttpVerb.PUT; }
 	}
 
+	public class DeleteRequestBuilder<T> : WebRequestBuilderBase<T>
+	{
+		protected override HttpVerb HttpVerb() { return WebRequestBuilding.HttpVerb.DELETE; }
+	}
+
+	/// <summary>
+	/// The member names are sent as the HTTP method.
+	/// </summary>
+	public enum HttpVerb
+	{
+		GET,
+		POST,
+		PATCH,
+		PUT,
+		DELETE
+	}
+
 	/// <summary>
 	/// Each read method reads the response stream to its end and disposes the reader, so a response
 	/// can be read only once.
