@@ -106,23 +106,23 @@ namespace DorraRo
             // page index and {3} an optional "&q=..." search suffix. An unknown objectitem leaves
             // ObjectqueryString null.
             if (objectitem == "Account")
-                ObjectqueryString = "https://api.welnelor.example/users/{0}/accounts?size={1}&page={2}{3}&request_id=outlook_plugin";
+                ObjectqueryString = WelnelorConfig.ServiceUrl + "/users/{0}/accounts?size={1}&page={2}{3}&request_id=outlook_plugin";
             else if (objectitem == "Lead")
-                ObjectqueryString = "https://api.welnelor.example/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin";
+                ObjectqueryString = WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin";
             else if (objectitem == "Contact")
-                ObjectqueryString = "https://api.welnelor.example/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&crmOnly=true";
+                ObjectqueryString = WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&crmOnly=true";
             else if (objectitem == "Opportunity")
-                ObjectqueryString = "https://api.welnelor.example/users/{0}/opportunities?size={1}&page={2}{3}&request_id=outlook_plugin";
+                ObjectqueryString = WelnelorConfig.ServiceUrl + "/users/{0}/opportunities?size={1}&page={2}{3}&request_id=outlook_plugin";
             else if (objectitem == "Contact-email")
             {
                 // The Load handler fetches the contact views again, so this first result is
                 // replaced before the page renders.
-                viewCollection = WelnelorRequest.GetContactOrLeadView(string.Format("https://api.welnelor.example/users/{0}/views/contact{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, string.Empty));
-                ObjectqueryString = "https://api.welnelor.example/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true";
+                viewCollection = WelnelorRequest.GetContactOrLeadView(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/views/contact{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, string.Empty));
+                ObjectqueryString = WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true";
             }
             else if (objectitem == "Lead-email")
             {
-                ObjectqueryString = "https://api.welnelor.example/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true";
+                ObjectqueryString = WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true";
             }
 
             // The window title also drives the header text and the lead/contact branch in
@@ -195,11 +195,11 @@ namespace DorraRo
             // Only the email-selection modes show the views dropdown, so only they load views.
             if (GlobalObjectItem == "Lead-email")
             {
-                viewCollection = WelnelorRequest.GetContactOrLeadView(string.Format("https://api.welnelor.example/users/{0}/views/lead{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, string.Empty));
+                viewCollection = WelnelorRequest.GetContactOrLeadView(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/views/lead{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, string.Empty));
             }
             else if (GlobalObjectItem == "Contact-email")
             {
-                viewCollection = WelnelorRequest.GetContactOrLeadView(string.Format("https://api.welnelor.example/users/{0}/views/contact{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, string.Empty));
+                viewCollection = WelnelorRequest.GetContactOrLeadView(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/views/contact{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, string.Empty));
             }
             GetAllAccounts();
         }
@@ -452,11 +452,11 @@ namespace DorraRo
             string url = string.Empty;
             if (GlobalObjectItem == "Contact-email")
             {
-                url = string.Format("https://api.welnelor.example/users/{0}/views/contact{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, "/" + extId);
+                url = string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/views/contact{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, "/" + extId);
             }
             else if (GlobalObjectItem == "Lead-email")
             {
-                url = string.Format("https://api.welnelor.example/users/{0}/views/lead{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, "/" + extId);
+                url = string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/views/lead{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, "/" + extId);
             }
             FilterViewRender(url);
         }
@@ -859,12 +859,12 @@ namespace DorraRo
             if (GlobalObjectItem == "Lead")
             {
                 GlobalObjectItem = "Contact";
-                ObjectqueryString = "https://api.welnelor.example/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&crmOnly=true";
+                ObjectqueryString = WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&crmOnly=true";
             }
             else
             {
                 GlobalObjectItem = "Lead";
-                ObjectqueryString = "https://api.welnelor.example/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin";
+                ObjectqueryString = WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin";
             }
             GetAllAccounts();
         }

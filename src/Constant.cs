@@ -31,6 +31,6 @@ namespace DorraRo
         /// <summary>
         /// Answers the base URL of the open-tracking image.
         /// </summary>
-        public static readonly string TRACKING_BASE_URL = "https://api.welnelor.example/tracking/baseurl?request_id=outlook_plugin";
+        public static readonly string TRACKING_BASE_URL = WelnelorConfig.ServiceUrl + "/tracking/baseurl?request_id=outlook_plugin";
     }
 }

@@ -50,7 +50,7 @@ namespace DorraRo
         public int CheckNotifications()
         {
             string url = string.Format(
-                        "https://api.mailtracker.example/users/{0}/emailtracking?countergt=0&size={1}&page={2}&request_id=outlook_plugin",
+                        WelnelorConfig.ServiceUrl + "/users/{0}/emailtracking?countergt=0&size={1}&page={2}&request_id=outlook_plugin",
                         WelnelorConfig.Userid,
                         6,
                         0);
@@ -262,7 +262,7 @@ namespace DorraRo
                 {
                     WelnelorRequest.DeleteItem(
                         string.Format(
-                           "https://api.mailtracker.example/users/{0}/emailtracking/{1}?request_id=outlook_plugin",
+                           WelnelorConfig.ServiceUrl + "/users/{0}/emailtracking/{1}?request_id=outlook_plugin",
                             WelnelorConfig.Userid,
                             code));
 
@@ -445,30 +445,30 @@ namespace DorraRo
             {
                 string query = Uri.EscapeDataString(this.searchString);
                 if (clickID == "opened")
-                    urlParam = string.Format("https://api.mailtracker.example/users/{0}/emailtracking?countergt=0&size={1}&page={2}&request_id=outlook_plugin&q=", WelnelorConfig.Userid, itemPerpage, this.currentPage - 1) + query;
+                    urlParam = string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/emailtracking?countergt=0&size={1}&page={2}&request_id=outlook_plugin&q=", WelnelorConfig.Userid, itemPerpage, this.currentPage - 1) + query;
                 else if (clickID == "reopened")
-                    urlParam = string.Format("https://api.mailtracker.example/users/{0}/emailtracking?countergt=1&size={1}&page={2}&request_id=outlook_plugin&q=", WelnelorConfig.Userid, itemPerpage, this.currentPage - 1) + query;
+                    urlParam = string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/emailtracking?countergt=1&size={1}&page={2}&request_id=outlook_plugin&q=", WelnelorConfig.Userid, itemPerpage, this.currentPage - 1) + query;
                 else
-                    urlParam = string.Format("https://api.mailtracker.example/users/{0}/emailtracking?size={1}&page={2}&request_id=outlook_plugin&q=", WelnelorConfig.Userid, itemPerpage, this.currentPage - 1) + query;
+                    urlParam = string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/emailtracking?size={1}&page={2}&request_id=outlook_plugin&q=", WelnelorConfig.Userid, itemPerpage, this.currentPage - 1) + query;
             }
             else
             {
                 if (clickID == "opened")
                     urlParam = string.Format(
-                        "https://api.mailtracker.example/users/{0}/emailtracking?countergt=0&size={1}&page={2}&request_id=outlook_plugin",
+                        WelnelorConfig.ServiceUrl + "/users/{0}/emailtracking?countergt=0&size={1}&page={2}&request_id=outlook_plugin",
                         WelnelorConfig.Userid,
                         itemPerpage,
                         this.currentPage - 1);
                 else if (this.clickID == "reopened")
                     urlParam = string.Format(
-                        "https://api.mailtracker.example/users/{0}/emailtracking?countergt=1&size={1}&page={2}&request_id=outlook_plugin",
+                        WelnelorConfig.ServiceUrl + "/users/{0}/emailtracking?countergt=1&size={1}&page={2}&request_id=outlook_plugin",
                         WelnelorConfig.Userid,
                         itemPerpage,
                         this.currentPage - 1);
                 else
                 {
                     urlParam = string.Format(
-                        "https://api.mailtracker.example/users/{0}/emailtracking?size={1}&page={2}&request_id=outlook_plugin",
+                        WelnelorConfig.ServiceUrl + "/users/{0}/emailtracking?size={1}&page={2}&request_id=outlook_plugin",
                         WelnelorConfig.Userid,
                         itemPerpage,
                         this.currentPage - 1);

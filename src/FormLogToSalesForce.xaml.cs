@@ -32,7 +32,7 @@ namespace DorraRo
             // The paging counts are discarded; each query asks for page 0 of size 10 and only
             // element 0 is used.
             int totalItems, totalPages;
-            List<LeadRequest> leadRequest = WelnelorRequest.GetObjectList<LeadRequest>(string.Format("https://api.salesplugin.example/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
+            List<LeadRequest> leadRequest = WelnelorRequest.GetObjectList<LeadRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
             if (leadRequest != null && leadRequest.Any())
             {
                 LeadContactName.Text = leadRequest[0]?.name ?? string.Empty;
@@ -43,7 +43,7 @@ namespace DorraRo
             else
             {
                 // Unlike the other three lookups, this one adds crmOnly=true.
-                List<ContactRequest> contactRequest = WelnelorRequest.GetObjectList<ContactRequest>(string.Format("https://api.salesplugin.example/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&crmOnly=true", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
+                List<ContactRequest> contactRequest = WelnelorRequest.GetObjectList<ContactRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&crmOnly=true", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
                 if (contactRequest != null && contactRequest.Any())
                 {
                     LeadContactName.Text = contactRequest[0]?.name ?? string.Empty;
@@ -52,7 +52,7 @@ namespace DorraRo
                 }
                 else
                 {
-                    List<NewAccountObject> accountRequest = WelnelorRequest.GetObjectList<NewAccountObject>(string.Format("https://api.salesplugin.example/users/{0}/accounts?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
+                    List<NewAccountObject> accountRequest = WelnelorRequest.GetObjectList<NewAccountObject>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/accounts?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
                     if (accountRequest != null && accountRequest.Any())
                     {
                         AccOppName.Text = accountRequest[0]?.Name ?? string.Empty;
@@ -62,7 +62,7 @@ namespace DorraRo
                     }
                     else
                     {
-                        List<OpportunityRequest> opportunityRequest = WelnelorRequest.GetObjectList<OpportunityRequest>(string.Format("https://api.salesplugin.example/users/{0}/opportunities?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
+                        List<OpportunityRequest> opportunityRequest = WelnelorRequest.GetObjectList<OpportunityRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/opportunities?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
                         if (opportunityRequest != null && opportunityRequest.Any())
                         {
                             AccOppName.Text = opportunityRequest[0]?.name ?? string.Empty;

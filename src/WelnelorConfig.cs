@@ -14,6 +14,12 @@ namespace DorraRo
     /// </summary>
     public static class WelnelorConfig
     {
+        /// <summary>
+        /// The CRM service's address (setting ServiceUrl), without a trailing slash; every service
+        /// URL starts with it.
+        /// </summary>
+        public static string ServiceUrl => Properties.Settings.Default.ServiceUrl.TrimEnd('/');
+
         public static string Userid { get; set; }
         public static string Token { get; set; }
         public static string UserName { get; set; }

@@ -77,7 +77,7 @@ namespace DorraRo
                 client.Headers.Add("request_id", "outlook_plugin");
                 try
                 {
-                    byte[] response = client.UploadValues("https://api.salesdesk.example/local/login?request_id=outlook_plugin", new NameValueCollection());
+                    byte[] response = client.UploadValues(WelnelorConfig.ServiceUrl + "/local/login?request_id=outlook_plugin", new NameValueCollection());
                     string responseStr = Encoding.UTF8.GetString(response);
                     if (!string.IsNullOrEmpty(responseStr))
                     {
@@ -185,7 +185,7 @@ namespace DorraRo
             messsage = string.Empty;
             using (var client = new WebClient())
             {
-                var url = $"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/emailtemplates?request_id=outlook_plugin";
+                var url = $"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/emailtemplates?request_id=outlook_plugin";
                 // Default headers are added outside the try, so an empty user token throws out of
                 // this method instead of returning false.
                 client.addDefaultHeaders();
@@ -232,7 +232,7 @@ namespace DorraRo
             using (var client = new WebClientWithTimeout() )
             {
                 // The email address is inserted into the query string as given, without escaping.
-                var url = $"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/name?q={emailAddress}&request_id=outlook_plugin";
+                var url = $"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/name?q={emailAddress}&request_id=outlook_plugin";
                 client.addDefaultHeaders();
 
                 try
@@ -260,7 +260,7 @@ namespace DorraRo
             string result = string.Empty;
             using (var client = new WebClientWithTimeout())
             {
-                var url = $"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/name?q={emailAddress}&request_id=outlook_plugin";
+                var url = $"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/name?q={emailAddress}&request_id=outlook_plugin";
                 client.addDefaultHeaders();
 
                 try
@@ -295,7 +295,7 @@ namespace DorraRo
             using (var client = new WebClientWithTimeout(60000))
             {
                
-                var url = $"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/emailtemplates?request_id=outlook_plugin";
+                var url = $"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/emailtemplates?request_id=outlook_plugin";
                 client.Headers.Add("X-Vxy-Key", token);
                 client.Headers.Add("X-Vxy-Device", "outlook");
                 client.Headers.Add("Content-Type: text/html; charset=utf-8"); 
@@ -323,7 +323,7 @@ namespace DorraRo
         public static bool RegisterNewUser(string fullname, string email, string password, out UserProfile userInfo)
         {
             var token = GetTokenForHMAC();
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://api.salesdesk.example/local/signup?request_id=outlook_plugin");
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(WelnelorConfig.ServiceUrl + "/local/signup?request_id=outlook_plugin");
 
             request.ContentType = " application/json";
             request.Method = "POST";
@@ -386,7 +386,7 @@ namespace DorraRo
                 client.Headers.Add("username", emailAddress);
                 try
                 {
-                    byte[] response = client.UploadValues("https://api.salesdesk.example/reset/gencode?request_id=outlook_plugin", new NameValueCollection());
+                    byte[] response = client.UploadValues(WelnelorConfig.ServiceUrl + "/reset/gencode?request_id=outlook_plugin", new NameValueCollection());
                     string responseStr = Encoding.UTF8.GetString(response);
                     var userInfo = JsonConvert.DeserializeObject<UserProfile>(responseStr);
                     if (userInfo.Status == "success")
@@ -424,7 +424,7 @@ namespace DorraRo
 
                 try
                 {
-                    byte[] response = client.UploadValues("https://api.salesdesk.example/reset/checkcode?request_id=outlook_plugin", new NameValueCollection());
+                    byte[] response = client.UploadValues(WelnelorConfig.ServiceUrl + "/reset/checkcode?request_id=outlook_plugin", new NameValueCollection());
                     string responseStr = Encoding.UTF8.GetString(response);
                      userProfile = JsonConvert.DeserializeObject<UserProfile>(responseStr);
                     if (userProfile.Status == "success")
@@ -464,7 +464,7 @@ namespace DorraRo
                     {
                         client.addDefaultHeaders();
 
-                        string result = client.DownloadString($"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/trackingcode?request_id=outlook_plugin");
+                        string result = client.DownloadString($"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/trackingcode?request_id=outlook_plugin");
 
                         // Resetting here gives the next caller a full set of retries.
                         maxTry = 0;
@@ -509,7 +509,7 @@ namespace DorraRo
                 client.addDefaultHeaders();
                 try
                 {
-                    string url = $"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/emailtracking?request_id=outlook_plugin";
+                    string url = $"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/emailtracking?request_id=outlook_plugin";
                     string allTrackingResponse = client.DownloadString(url);
                     List < TrackingDetail > allTrackingResponseObject = JsonConvert.DeserializeObject<List<TrackingDetail>>(allTrackingResponse);
                     return allTrackingResponseObject;
@@ -535,7 +535,7 @@ namespace DorraRo
             {
                 string url = string.Empty;
                
-                    url = $"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/emailtracking/{trackingCode}?request_id=outlook_plugin";                
+                    url = $"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/emailtracking/{trackingCode}?request_id=outlook_plugin";                
               
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.ContentType = " application/json";
@@ -576,7 +576,7 @@ namespace DorraRo
                 try
                 {
                     client.addDefaultHeaders();
-                    string sync = client.UploadString(new Uri("https://api.salesdesk.example/users/" + WelnelorConfig.Userid + "/startsync?request_id=outlook_plugin"), "POST", "");
+                    string sync = client.UploadString(new Uri(WelnelorConfig.ServiceUrl + "/users/" + WelnelorConfig.Userid + "/startsync?request_id=outlook_plugin"), "POST", "");
                 }
                 catch (Exception)
                 {
@@ -597,7 +597,7 @@ namespace DorraRo
                 try
                 {
                     client.addDefaultHeaders();
-                    string sync = client.UploadString(new Uri("https://api.salesdesk.example/users/" + WelnelorConfig.Userid + "/emailInfosV2?request_id=outlook_plugin"), "POST", $"{fullName}<{textEmail}>");
+                    string sync = client.UploadString(new Uri(WelnelorConfig.ServiceUrl + "/users/" + WelnelorConfig.Userid + "/emailInfosV2?request_id=outlook_plugin"), "POST", $"{fullName}<{textEmail}>");
 
                     return JsonConvert.DeserializeObject<List<EmailDetailInfo>>(sync);
 
@@ -702,7 +702,7 @@ namespace DorraRo
 
                     WelnelorUtils.LogWriter($"Searching Contact associated with Email : {email}", MessageSource.Contact, MessageType.Information);
                     WelnelorUtils.LogWriter($"Searching quey is contacts?q= {email}", MessageSource.Lead, MessageType.Information);
-                    string query = $"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/contacts?q={email}&size=1&crmOnly=true&request_id=outlook_plugin";
+                    string query = $"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/contacts?q={email}&size=1&crmOnly=true&request_id=outlook_plugin";
                     client.addDefaultHeaders();
 
                     string result = client.DownloadString(query);
@@ -745,7 +745,7 @@ namespace DorraRo
 
                     WelnelorUtils.LogWriter($"Searching Leads associated with Email : {email}", MessageSource.Lead, MessageType.Information);
                     WelnelorUtils.LogWriter($"Searching quey is leads?q= {email}", MessageSource.Lead, MessageType.Information);
-                    string query = $"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/leads?q={email}&size=1&request_id=outlook_plugin";
+                    string query = $"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/leads?q={email}&size=1&request_id=outlook_plugin";
                     client.addDefaultHeaders();
 
                     string result = client.DownloadString(query);
@@ -802,7 +802,7 @@ namespace DorraRo
             List<NewTaskObject> newTask = new List<NewTaskObject>();
             newTask.Add(taskObj);
 
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create($"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/tasks?request_id=outlook_plugin");
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create($"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/tasks?request_id=outlook_plugin");
             request.Timeout = 30000;
 
             request.ContentType = " application/json";
@@ -984,7 +984,7 @@ namespace DorraRo
             List<NewEventObject> newEvent = new List<NewEventObject>();
             newEvent.Add(eventobj);
            
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create($"https://api.salesdesk.example/users/{WelnelorConfig.Userid}/notifications?request_id=outlook_plugin");
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create($"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/notifications?request_id=outlook_plugin");
 
             
 
@@ -1209,10 +1209,15 @@ namespace DorraRo
                 Constant.EMAILAPP_HMAC_PARAM_NAME + "=" + EncryptionUtils.Encrypt(GetHMACSHA1());
         }
 
+        /// <summary>
+        /// Asks the service for the add-in's current version. Failures reach the caller.
+        /// </summary>
         public static async Task<string> GetActualPlaginVersionAsync()
         {
-
-            return "";
+            using (var client = new HttpClient())
+            {
+                return (await client.GetStringAsync($"{WelnelorConfig.ServiceUrl}/outlook/version?request_id=outlook_plugin")).Trim();
+            }
         }
 
        

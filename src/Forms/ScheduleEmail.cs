@@ -109,7 +109,7 @@ namespace DorraRo.Forms
             }
             else
             {
-                string url = string.Format(@"https://api.mailscheduler.example/users/{0}/singleemail/send?request_id=outlook_plugin", WelnelorConfig.Userid);
+                string url = string.Format(WelnelorConfig.ServiceUrl + @"/users/{0}/singleemail/send?request_id=outlook_plugin", WelnelorConfig.Userid);
 
                 // Outlook separates recipients with ';' and the service gets them with ','. All To
                 // recipients travel as one string inside the list.

@@ -143,14 +143,14 @@ namespace DorraRo.ViewModel
                     if ((WelnelorConfig.LeadEmails == null) || !String.IsNullOrEmpty(SearchQuery) || WelnelorConfig.LeadEmailsPagesCount == 0)
                     {
                         var leadsconf = WelnelorRequest.GetObjectList<LeadRequest>(
-                                string.Format("https://api.welnelor.io/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, currentPage - 1, SearchQuery), out batchCount, out totalElements);
+                                string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, currentPage - 1, SearchQuery), out batchCount, out totalElements);
                         leads = leadsconf;
                         if (batchCount > 1)
                         {
                             for (int i = 1; i < batchCount; i++)
                             {
                                 leadsconf = WelnelorRequest.GetObjectList<LeadRequest>(
-                                    string.Format("https://api.welnelor.io/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, i, SearchQuery), out batchCount, out totalElements);
+                                    string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, i, SearchQuery), out batchCount, out totalElements);
                                 leads.AddRange(leadsconf);
                             }
                         }
@@ -184,14 +184,14 @@ namespace DorraRo.ViewModel
                     if ((WelnelorConfig.ContactEmails == null) || !String.IsNullOrEmpty(SearchQuery) || WelnelorConfig.ContactEmailsPagesCount == 0)
                     {
                         var contactsconf = WelnelorRequest.GetObjectList<ContactRequest>(
-                                string.Format("https://api.welnelor.io/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, currentPage - 1, SearchQuery), out batchCount, out totalElements);
+                                string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, currentPage - 1, SearchQuery), out batchCount, out totalElements);
                         contacts = contactsconf;
                         if (batchCount > 1)
                         {
                             for (int i = 1; i < batchCount; i++)
                             {
                                 contactsconf = WelnelorRequest.GetObjectList<ContactRequest>(
-                                   string.Format("https://api.welnelor.io/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, i, SearchQuery), out batchCount, out totalElements);
+                                   string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, i, SearchQuery), out batchCount, out totalElements);
                                 contacts.AddRange(contactsconf);
                             }
                         }
@@ -226,11 +226,11 @@ namespace DorraRo.ViewModel
             {
                 // "/" + extId adds the view id as a path segment. FillViews passes string.Empty
                 // instead, which asks for the list of views itself.
-                filter = string.Format("https://api.welnelor.io/users/{0}/views/contact{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, "/" + extId);
+                filter = string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/views/contact{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, "/" + extId);
             }
             else if (this.ObjectItem == "Lead-email")
             {
-                filter = string.Format("https://api.welnelor.io/users/{0}/views/lead{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, "/" + extId);
+                filter = string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/views/lead{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, "/" + extId);
             }
 
             return filter;
@@ -250,7 +250,7 @@ namespace DorraRo.ViewModel
                 if (WelnelorConfig.LeadViews == null)
                 {
                     views = WelnelorRequest.GetContactOrLeadView(
-                        string.Format("https://api.welnelor.io/users/{0}/views/lead{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, string.Empty));
+                        string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/views/lead{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, string.Empty));
                 }
                 else
                 {
@@ -262,7 +262,7 @@ namespace DorraRo.ViewModel
                 if (WelnelorConfig.ContactViews == null)
                 {
                     views = WelnelorRequest.GetContactOrLeadView(
-                        string.Format("https://api.welnelor.io/users/{0}/views/contact{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, string.Empty));
+                        string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/views/contact{1}?emailOnly=true&request_id=outlook_plugin", WelnelorConfig.Userid, string.Empty));
                 }
                 else
                 {

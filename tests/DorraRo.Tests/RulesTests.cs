@@ -10,6 +10,7 @@ using Xunit;
 
 namespace DorraRo.Tests
 {
+    [Collection("service")]
     public class RulesTests
     {
         [Fact]
