@@ -30,7 +30,7 @@ namespace DorraRo.Forms
         {
             InitializeComponent();
             // Keeps the user from choosing a day earlier than today on the calendar.
-            monthCalendar1.MinDate = DateTime.Now;
+            monthCalendar1.MinDate = DateTime.Today;
             today = DateTime.Now;
             sendingTime = DateTime.Now.AddHours(1);
             updateLabel();            

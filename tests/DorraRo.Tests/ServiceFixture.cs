@@ -39,6 +39,9 @@ namespace DorraRo.Tests
                 { 'name': 'Old Pass', 'email': 'old@acme.example', 'password': 'x', 'subStatus': 'EXPIRED' },
                 { 'name': 'Locked Out', 'email': 'locked@acme.example', 'password': 'x', 'subStatus': 'LOCKED' } ] }".Replace('\'', '"'));
             SignIn(Email, Password);
+            // The tests run no WinForms message loop, so the forms they create must not make
+            // their thread's awaits wait for one.
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
         }
 
         public CrmServer Server { get; }
