@@ -339,7 +339,7 @@ namespace DorraRo
                               @"<tr><td> {0} {1}</td><td>{2}</td></tr>",
                               WebUtility.HtmlEncode(obj.name),
                               WebUtility.HtmlEncode(address),
-                              string.Format(Resources.SelectAccount, ScriptArgument(obj.id), ScriptArgument(obj.name), ScriptArgument(obj.email))));
+                              string.Format(Resources.SelectAccount, ScriptArgument(obj.id.ToString()), ScriptArgument(obj.name), ScriptArgument(obj.email))));
                         }
                         else
                         {
@@ -369,7 +369,7 @@ namespace DorraRo
                              @"<tr><td> {0} {1}</td><td>{2}</td></tr>",
                              WebUtility.HtmlEncode(obj.name),
                              WebUtility.HtmlEncode(address),
-                             string.Format(Resources.SelectAccount, ScriptArgument(obj.id), ScriptArgument(obj.name), ScriptArgument(obj.userEmail))));
+                             string.Format(Resources.SelectAccount, ScriptArgument(obj.id.ToString()), ScriptArgument(obj.name), ScriptArgument(obj.userEmail))));
                     }
                 }
 

@@ -154,6 +154,8 @@ namespace DorraRo
                     bool flag = WelnelorRequest.GenerateNewCode(username);
                     if (flag)
                     {
+                        // The VerifyCode page shows this name and sends it with the code.
+                        WelnelorConfig.UserName = username;
                         System.Windows.Forms.MessageBox.Show("Please check your email.You should recieve a code from \nWelnelor you need this code to reset your old password", "Check your Email", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         RedirectToRegister("VerifyCode");
                     }

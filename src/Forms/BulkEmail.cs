@@ -377,7 +377,7 @@ namespace DorraRo.Forms
             var value = item.Value;
             if (!string.IsNullOrEmpty(value))
             {
-                PreviewWindow preview = new PreviewWindow(value);
+                FormPreviewWindow preview = new FormPreviewWindow(value);
                 preview.ShowDialog();
             }
         }
