@@ -69,11 +69,6 @@ namespace CrmService
                 x => new { id = x.Id, name = x.Name, address = x.Address }));
             On("GET", U + "opportunities", (r, a) => Paged(r, r.User.Opportunities.Where(o =>
                 Store.Matches(r.Q("q"), o.Name, o.StageName, o.UserEmail, o.UserName)), o => OpportunityOut(r, o)));
-            On("GET", U + "opportunities/([^/]+)", (r, a) =>
-            {
-                var o = r.User.Opportunities.FirstOrDefault(x => x.Id.ToString() == a[0]);
-                return o == null ? Error(404, "Unknown opportunity") : Json(OpportunityOut(r, o));
-            });
             On("GET", U + "views/(lead|contact)", (r, a) => Json(r.User.Views
                 .Where(v => v.Type == a[0].ToLowerInvariant()).Select(v => new { extId = v.ExtId, name = v.Name }).ToList()));
             On("GET", U + "views/(lead|contact)/([^/]+)", (r, a) => ViewRecords(r, a[0].ToLowerInvariant(), a[1]));
