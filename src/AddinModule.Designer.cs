@@ -77,6 +77,7 @@ namespace DorraRo
             this.adxRibbonGroupEmail.Controls.Add(this.btnTrackEmails);
             this.btnEmailTemplates.Caption = "Email Templates";
             this.btnBulkEmail.Caption = "Bulk Email";
+            this.btnBulkEmail.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnBulkEmail_Click);
             this.btnEmailAnalytics.Caption = "Email Analytics";
             this.btnEmailAnalytics.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnEmailAnalytics_Click);
             this.btnTrackEmails.Caption = "Track emails";

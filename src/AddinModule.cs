@@ -408,6 +408,12 @@ namespace DorraRo
             HandleMenuRibbon(false, false);
         }
 
+        private void btnBulkEmail_Click(object sender, bool pressed)
+        {
+            BulkEmailHelper.MainWindow = new Parsers.BulkEmailMainWindow();
+            BulkEmailHelper.MainWindow.ShowDialog();
+        }
+
         private void btnEmailAnalytics_Click(object sender, bool pressed)
         {
             new EmailTrackingDetail(string.Empty).Show();

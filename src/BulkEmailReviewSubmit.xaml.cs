@@ -97,7 +97,7 @@ namespace DorraRo
             // The personalised body is matched to the row by e-mail, ignoring case. If nothing
             // matches, the preview window gets a null body.
             var body = (this.DataContext as BulkEmailReviewSubmitViewModel).PersonalizeEmails.Where(x => x.Info.Email.ToLower() == row.Email.ToLower()).Select(x => x.Body).FirstOrDefault();
-            var previewWindow = new BulkEmailEmailPreviewWindow(body);
+            var previewWindow = new FormPreviewWindow(body);
             previewWindow.ShowDialog();
         }
         #endregion

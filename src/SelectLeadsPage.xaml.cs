@@ -23,6 +23,7 @@ namespace DorraRo
         {
             InitializeComponent();
             this.DataContext = MainViewModel.GetInstance().SelectLeadsPageViewModel;
+            comboboxAccounts.DataContext = MainViewModel.GetInstance().SelectTemplateViewModel;
             EmailList.SyntaxHighlighting = null;
             EmailList.TextArea.TextView.LinkTextForegroundBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("Black"));
         }

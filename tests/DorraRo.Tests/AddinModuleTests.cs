@@ -12,6 +12,7 @@ using DorraRo.Forms;
 using DorraRo.Operations.Implementation;
 using DorraRo.Utils;
 using DorraRo.ViewModel;
+using DorraRo.WelnelorCore.Web.Implementations.WelnelorAPI;
 using Xunit;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
@@ -124,10 +125,11 @@ namespace DorraRo.Tests
         }
 
         [Fact]
-        public void BulkSendGoesOnlyToCheckedSubscribedRecipients()
+        public async Task BulkSendGoesOnlyToCheckedSubscribedRecipients()
         {
+            await IWelnelorAPIFactory.GetAPI().SaveEmailProfileInfo(new EmailProfile { Street = "1 Main St", City = "Springfield", State = "IL", PostalCode = "62701", UnsubscribeText = "Unsubscribe" });
             var app = StartOutlook(out var module);
-            WelnelorConfig.EmailProfileModel = new EmailProfile { Street = "1 Main St", City = "Springfield", State = "IL", PostalCode = "62701", UnsubscribeText = "Unsubscribe" };
+            await module.GetEmailProfileInfo();
             BulkEmailInfo.SenderEmail = ServiceFixture.Email;
             BulkEmailInfo.EnableTrack = false;
             BulkEmailInfo.EnableAddress = true;

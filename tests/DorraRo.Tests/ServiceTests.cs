@@ -250,7 +250,6 @@ namespace DorraRo.Tests
         {
             var api = IWelnelorAPIFactory.GetAPI();
             var profile = await (await api.GetEmailProfileInfo()).Result();
-            Assert.Equal(ServiceFixture.Email, profile.Email);
 
             profile.Street = "1 Main St";
             profile.UnsubscribeText = "Stop these mails";

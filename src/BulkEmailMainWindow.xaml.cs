@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Navigation;
+
+namespace DorraRo.Parsers
+{
+    /// <summary>
+    /// Interaction logic for BulkEmailMainWindow.xaml
+    /// </summary>
+    public partial class BulkEmailMainWindow : Window
+    {
+        /// <summary>
+        /// The wizard's frame, started on SelectLeadsPage; the pages navigate it themselves.
+        /// </summary>
+        public BulkEmailMainWindow()
+        {
+            InitializeComponent();
+            pagesFrame.Navigate(new SelectLeadsPage());
+        }
+
+        private void pagesFrame_Navigated(object sender, NavigationEventArgs e)
+        {
+            progressPagesBar.SetProgress(e.Content);
+        }
+    }
+}
