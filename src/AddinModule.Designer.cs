@@ -76,6 +76,7 @@ namespace DorraRo
             this.adxRibbonGroupEmail.Controls.Add(this.btnEmailAnalytics);
             this.adxRibbonGroupEmail.Controls.Add(this.btnTrackEmails);
             this.btnEmailTemplates.Caption = "Email Templates";
+            this.btnEmailTemplates.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnEmailTemplates_Click);
             this.btnBulkEmail.Caption = "Bulk Email";
             this.btnBulkEmail.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnBulkEmail_Click);
             this.btnEmailAnalytics.Caption = "Email Analytics";
@@ -91,6 +92,7 @@ namespace DorraRo
             this.adxRibbonGroupSettings.Controls.Add(this.btnProxy);
             this.adxRibbonGroupSettings.Controls.Add(this.btnAbout);
             this.btnSettings.Caption = "Settings";
+            this.btnSettings.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnSettings_Click);
             this.btnProxy.Caption = "Proxy";
             this.btnProxy.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnProxy_Click);
             this.btnAbout.Caption = "About";
@@ -107,6 +109,7 @@ namespace DorraRo
             this.adxRibbonGroupRead.Caption = "Selected mail";
             this.adxRibbonGroupRead.Controls.Add(this.btnLogToSalesforce);
             this.btnLogToSalesforce.Caption = "Log to Salesforce";
+            this.btnLogToSalesforce.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnLogToSalesforce_Click);
             // 
             // adxRibbonGroupCompose
             // 
@@ -118,7 +121,9 @@ namespace DorraRo
             this.btnScheduleSend.Caption = "Schedule Send";
             this.btnScheduleSend.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnScheduleSend_Click);
             this.btnCheckUnsubscribed.Caption = "Check unsubscribed recipients";
+            this.btnCheckUnsubscribed.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnCheckUnsubscribed_Click);
             this.btnSpamCompliance.Caption = "Add spam-compliance footer";
+            this.btnSpamCompliance.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnSpamCompliance_Click);
             this.btnWelnelorAttachment.Caption = "Welnelor Attachment";
             this.btnWelnelorAttachment.Click += new AddinExpress.MSO.ADXRibbonButtonClickEventHandler(this.btnWelnelorAttachment_Click);
             // 

@@ -202,6 +202,16 @@ namespace DorraRo
             adxOlFormsBulkProgress.Visible = false;
         }
 
+        /// <summary>
+        /// Opens the template editor on a new template; once it is saved, the template list is
+        /// loaded again.
+        /// </summary>
+        public void RedirectToAddTempalte()
+        {
+            if (new FormAddTemplate(new Template(), false).ShowDialog() == true)
+                WelnelorConfig.TemplateList = WelnelorRequest.GetTemplates();
+        }
+
         public async Task GetEmailProfileInfo()
         {
             var result = await IWelnelorAPIFactory.GetAPI().GetEmailProfileInfo();
@@ -414,6 +424,11 @@ namespace DorraRo
             BulkEmailHelper.MainWindow.ShowDialog();
         }
 
+        private void btnEmailTemplates_Click(object sender, bool pressed)
+        {
+            new EmailTemplatesWindow().Show();
+        }
+
         private void btnEmailAnalytics_Click(object sender, bool pressed)
         {
             new EmailTrackingDetail(string.Empty).Show();
@@ -425,6 +440,11 @@ namespace DorraRo
             ChangeTrackEmailImage();
         }
 
+        private void btnSettings_Click(object sender, bool pressed)
+        {
+            new View.SettingsWindow().ShowDialog();
+        }
+
         private void btnProxy_Click(object sender, bool pressed)
         {
             if (new ProxySettingsWindow().ShowDialog() == true)
@@ -434,6 +454,17 @@ namespace DorraRo
         private void btnAbout_Click(object sender, bool pressed)
         {
             new View.AboutWindow().ShowDialog();
+        }
+
+        /// <summary>
+        /// Logs the mail selected in the explorer, or else the open mail.
+        /// </summary>
+        private void btnLogToSalesforce_Click(object sender, bool pressed)
+        {
+            var selection = OutlookApp.ActiveExplorer().Selection;
+            var mail = (selection.Count > 0 ? selection[1] : OutlookApp.ActiveInspector()?.CurrentItem) as Outlook.MailItem;
+            if (mail != null)
+                new FormLogToSalesForce(mail).ShowDialog();
         }
 
         private void btnScheduleSend_Click(object sender, bool pressed)
@@ -449,6 +480,33 @@ namespace DorraRo
                 if (form.emailScheduled)
                     mail.Close(Outlook.OlInspectorClose.olDiscard);
             }
+        }
+
+        private void btnCheckUnsubscribed_Click(object sender, bool pressed)
+        {
+            CheckMailBeingWritten(View.EmailCheckingMsgType.Unsubscribe);
+        }
+
+        private void btnSpamCompliance_Click(object sender, bool pressed)
+        {
+            CheckMailBeingWritten(View.EmailCheckingMsgType.SpamCompliant);
+        }
+
+        /// <summary>
+        /// Runs a compose check of MessageForm on the open mail's To, CC and BCC addresses, and
+        /// puts the body it gives back into the mail.
+        /// </summary>
+        private void CheckMailBeingWritten(View.EmailCheckingMsgType msgType)
+        {
+            var mail = OutlookApp.ActiveInspector()?.CurrentItem as Outlook.MailItem;
+            if (mail == null)
+                return;
+            var recipients = string.Join(";", mail.To, mail.CC, mail.BCC)
+                .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select((x, i) => new Models.RecipientModel { Email = x.Trim(), Index = i }).ToList();
+            var form = new View.MessageForm(msgType, recipients, mail.HTMLBody);
+            form.ShowDialog();
+            mail.HTMLBody = form.HtmlBody;
         }
 
         private async void btnWelnelorAttachment_Click(object sender, bool pressed)

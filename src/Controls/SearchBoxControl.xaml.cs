@@ -27,6 +27,11 @@ namespace DorraRo.Controls
         public static DependencyProperty ItemsSourceProperty =
             DependencyProperty.Register("ItemsSource", typeof(IEnumerable<object>), typeof(SearchBoxControl));
 
+        /// <summary>
+        /// The search text box, as a property so that bindings such as TextBox.Text can reach it.
+        /// </summary>
+        public TextBox TextBox { get { return SearchTextBox; } }
+
 
 
         public SearchBoxControl()
