@@ -4,6 +4,8 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Threading;
 using AddinExpress.MSO;
 using DorraRo;
 using Microsoft.Office.Interop.Outlook;
@@ -17,37 +19,58 @@ namespace OutlookHost
         [STAThread]
         public static void Main(string[] args)
         {
+            // Outlook's UI thread: the commands run on it, and its message loop drives WinForms and
+            // works off WPF's dispatcher queue, so that awaits come back and DispatcherTimers tick.
+            var ui = new System.Windows.Forms.Control();
+            ui.CreateControl();
+            var dispatcherPump = new System.Windows.Forms.Timer { Interval = 100 };
+            dispatcherPump.Tick += (s, e) =>
+            {
+                var frame = new DispatcherFrame();
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+                Dispatcher.PushFrame(frame);
+            };
+            dispatcherPump.Start();
+
             var app = new Application(args.Length > 0 ? args[0] : "me@example.com");
             var module = new AddinModule();
             module.ConnectToHost(app);
             Console.WriteLine("add-in loaded; signed in: " + (!string.IsNullOrEmpty(WelnelorConfig.Token)));
             Console.WriteLine(Help);
 
-            string line;
-            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            new Thread(() =>
             {
-                string command = line.Trim().Split(' ')[0];
-                string rest = line.Trim().Substring(command.Length).Trim();
-                try
+                string line;
+                while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+                    ui.Invoke(new Action(() => Run(module, app, line.Trim())));
+                ui.BeginInvoke(new Action(System.Windows.Forms.Application.ExitThread));
+            }) { IsBackground = true }.Start();
+            System.Windows.Forms.Application.Run();
+            module.DisconnectFromHost();
+        }
+
+        private static void Run(ADXAddinModule module, Application app, string line)
+        {
+            string command = line.Split(' ')[0];
+            string rest = line.Substring(command.Length).Trim();
+            try
+            {
+                switch (command)
                 {
-                    switch (command)
-                    {
-                        case "ribbon": ShowRibbon(module); break;
-                        case "click": Click(module, rest); break;
-                        case "compose": Compose(app, rest); break;
-                        case "send": Send(app); break;
-                        case "sent": ShowSent(app); break;
-                        case "select": Select(app, int.Parse(rest)); break;
-                        case "": break;
-                        default: Console.WriteLine(Help); break;
-                    }
-                }
-                catch (System.Exception ex)
-                {
-                    Console.WriteLine($"{command} failed: {ex.GetType().Name}: {ex.Message}");
+                    case "ribbon": ShowRibbon(module); break;
+                    case "click": Click(module, rest); break;
+                    case "compose": Compose(app, rest); break;
+                    case "send": Send(app); break;
+                    case "sent": ShowSent(app); break;
+                    case "select": Select(app, int.Parse(rest)); break;
+                    case "": break;
+                    default: Console.WriteLine(Help); break;
                 }
             }
-            module.DisconnectFromHost();
+            catch (System.Exception ex)
+            {
+                Console.WriteLine($"{command} failed: {ex.GetType().Name}: {ex.Message}");
+            }
         }
 
         private static void ShowRibbon(ADXAddinModule module)
