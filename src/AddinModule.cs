@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
+using System.Threading;
 using System.Threading.Tasks;
 using AddinExpress.MSO;
 using DorraRo.Forms;
@@ -50,6 +51,10 @@ namespace DorraRo
         private CheckVersionHelper checkVersionHelper;
         private string trackingBaseUrl;
         /// <summary>
+        /// Sent Items' items, kept so that their ItemAdd event goes on firing.
+        /// </summary>
+        private Outlook.Items sentItemsItems;
+        /// <summary>
         /// Set while this thread sends a mail the add-in built itself, which it tracks or not on
         /// its own terms.
         /// </summary>
@@ -90,7 +95,8 @@ namespace DorraRo
                 WelnelorConfig.OutlookApps = OutlookApp;
                 var sentItems = OutlookApp.Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderSentMail);
                 SentFolderName = sentItems.Name;
-                sentItems.Items.ItemAdd += SentItems_ItemAdd;
+                sentItemsItems = sentItems.Items;
+                sentItemsItems.ItemAdd += SentItems_ItemAdd;
                 OutlookApp.ItemSend += OutlookApp_ItemSend;
 
                 ReadSettings();
@@ -100,7 +106,10 @@ namespace DorraRo
                 string status = string.Empty;
                 bool isAccountBlocked = isSignedIn && !WelnelorRequest.GetAccountStatus(out status) && !string.IsNullOrEmpty(status);
                 if (isAccountBlocked)
+                {
                     WelnelorUtils.LogWriter(status, MessageSource.Initialization, MessageType.Error);
+                    System.Windows.Forms.MessageBox.Show(status, "Welnelor", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                }
                 HandleMenuRibbon(isSignedIn, isAccountBlocked);
                 ChangeTrackEmailImage();
 
@@ -131,15 +140,13 @@ namespace DorraRo
         }
 
         /// <summary>
-        /// Reads the flags saved under HKCU\Welnelor. Without the key all of them stay on, and a
-        /// missing value keeps its flag as it is.
+        /// Reads the flags saved under HKCU\Welnelor, creating the key on the first start (the
+        /// update check needs it). A missing value keeps its flag as it is.
         /// </summary>
         private void ReadSettings()
         {
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey("Welnelor"))
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Welnelor"))
             {
-                if (key == null)
-                    return;
                 isEmailTrack = Convert.ToBoolean(key.GetValue("IsTrackingEmail", isEmailTrack));
                 isShowPanel = Convert.ToBoolean(key.GetValue("IsShowPanel", isShowPanel));
                 IsEnableNotifications = Convert.ToBoolean(key.GetValue("IsEnableNotifications", IsEnableNotifications));
@@ -304,6 +311,8 @@ namespace DorraRo
         /// <summary>
         /// Sends the bulk email on a background worker: one mail to each recipient of the review
         /// list that is checked and has not unsubscribed. The pane shows the progress meanwhile.
+        /// Outlook takes its calls only on its UI thread, so each mail is built and sent there,
+        /// through the synchronization context of the thread that starts the send.
         /// </summary>
         public void ConfigureBackgroundWorkerAndRun()
         {
@@ -311,12 +320,13 @@ namespace DorraRo
             worker.DoWork += BulkWorker_DoWork;
             worker.ProgressChanged += BulkWorker_ProgressChanged;
             isBulkSending = true;
-            worker.RunWorkerAsync();
+            worker.RunWorkerAsync(SynchronizationContext.Current);
         }
 
         private void BulkWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             var worker = (BackgroundWorker)sender;
+            var uiContext = e.Argument as SynchronizationContext;
             try
             {
                 var recipients = BulkEmailOperations.ChosenEmails.Where(x => x.IsChecked && !x.IsUnsubscribed).ToList();
@@ -326,8 +336,12 @@ namespace DorraRo
                     var recipient = recipients[i];
                     string unsubscribeLink = BulkEmailOperations.PersonalizedEmails?
                         .FirstOrDefault(x => string.Equals(x.Info.Email, recipient.Email, StringComparison.OrdinalIgnoreCase))?.Info.UnsubscribeLink;
-                    SendPersonalMail(recipient.Email, recipient.Name, recipient.CompanyName, unsubscribeLink,
+                    SendOrPostCallback send = _ => SendPersonalMail(recipient.Email, recipient.Name, recipient.CompanyName, unsubscribeLink,
                         BulkEmailInfo.SelectedTemplate.Subject, BulkEmailOperations.SelectedTemplate.Body, attachments);
+                    if (uiContext == null)
+                        send(null);
+                    else
+                        uiContext.Send(send, null);
                     worker.ReportProgress((i + 1) * 100 / recipients.Count, $"Sent {i + 1} of {recipients.Count} emails");
                 }
             }
@@ -438,6 +452,8 @@ namespace DorraRo
         {
             isEmailTrack = pressed;
             ChangeTrackEmailImage();
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Welnelor"))
+                key.SetValue("IsTrackingEmail", isEmailTrack);
         }
 
         private void btnSettings_Click(object sender, bool pressed)
@@ -493,20 +509,20 @@ namespace DorraRo
         }
 
         /// <summary>
-        /// Runs a compose check of MessageForm on the open mail's To, CC and BCC addresses, and
-        /// puts the body it gives back into the mail.
+        /// Runs a compose check of MessageForm on the open mail's recipients' addresses; the
+        /// spam-compliance check puts the body it gives back into the mail.
         /// </summary>
         private void CheckMailBeingWritten(View.EmailCheckingMsgType msgType)
         {
             var mail = OutlookApp.ActiveInspector()?.CurrentItem as Outlook.MailItem;
             if (mail == null)
                 return;
-            var recipients = string.Join(";", mail.To, mail.CC, mail.BCC)
-                .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
-                .Select((x, i) => new Models.RecipientModel { Email = x.Trim(), Index = i }).ToList();
+            var recipients = mail.Recipients.Cast<Outlook.Recipient>()
+                .Select((x, i) => new Models.RecipientModel { Email = x.Address, Index = i }).ToList();
             var form = new View.MessageForm(msgType, recipients, mail.HTMLBody);
             form.ShowDialog();
-            mail.HTMLBody = form.HtmlBody;
+            if (msgType == View.EmailCheckingMsgType.SpamCompliant)
+                mail.HTMLBody = form.HtmlBody;
         }
 
         private async void btnWelnelorAttachment_Click(object sender, bool pressed)

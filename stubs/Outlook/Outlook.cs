@@ -238,6 +238,8 @@ namespace Microsoft.Office.Interop.Outlook
         public string To { get; set; }
         public string CC { get; set; }
         public string BCC { get; set; }
+        /// <summary>The entries of To, CC and BCC; one written "Name &lt;address&gt;" has that address.</summary>
+        public Recipients Recipients => new Recipients(string.Join(";", To, CC, BCC));
         public string Subject { get; set; }
         public string Body { get; set; }
         public string HTMLBody { get; set; }
@@ -265,6 +267,32 @@ namespace Microsoft.Office.Interop.Outlook
             _app.Close(this);
             _app.Session.Deliver(this);
         }
+    }
+
+    public class Recipients : IEnumerable
+    {
+        private readonly List<Recipient> _recipients;
+
+        internal Recipients(string entries)
+        {
+            _recipients = entries.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                .Where(e => e.Trim().Length > 0).Select(e => new Recipient(e.Trim())).ToList();
+        }
+
+        public int Count => _recipients.Count;
+
+        public IEnumerator GetEnumerator() => _recipients.GetEnumerator();
+    }
+
+    public class Recipient
+    {
+        internal Recipient(string entry)
+        {
+            int open = entry.LastIndexOf('<');
+            Address = open >= 0 && entry.EndsWith(">") ? entry.Substring(open + 1, entry.Length - open - 2).Trim() : entry;
+        }
+
+        public string Address { get; }
     }
 
     public class AddressEntry

@@ -85,18 +85,32 @@ namespace DorraRo.Tests
             Assert.Equal(1, Tracked(subject, opened: true).Single().Counter);
         }
 
-        [Fact]
-        public void MailGoesOutUntouchedWithTrackingOff()
+        private static void ClickTrackEmails(AddinModule module)
         {
-            var app = StartOutlook(out var module);
-            module.isEmailTrack = false;
-            string subject = "Untracked " + Guid.NewGuid().ToString("N");
+            module.RibbonTabs.SelectMany(t => t.Controls).SelectMany(g => g.Controls).Single(b => b.Caption == "Track emails").PerformClick();
+        }
 
-            var sent = Send(app, "bob@stone.example", subject);
+        [Fact]
+        public void MailGoesOutUntouchedWithTrackingOffAndTheSwitchIsKept()
+        {
+            StartOutlook(out var module);
+            ClickTrackEmails(module);
+            var app = StartOutlook(out module);
+            try
+            {
+                Assert.False(module.isEmailTrack);
+                string subject = "Untracked " + Guid.NewGuid().ToString("N");
 
-            Assert.Equal("<html><body><p>Hello</p></body></html>", sent.HTMLBody);
-            Assert.Throws<COMException>(() => sent.PropertyAccessor.GetProperty(TrackingCodeHeader));
-            Assert.Empty(Tracked(subject));
+                var sent = Send(app, "bob@stone.example", subject);
+
+                Assert.Equal("<html><body><p>Hello</p></body></html>", sent.HTMLBody);
+                Assert.Throws<COMException>(() => sent.PropertyAccessor.GetProperty(TrackingCodeHeader));
+                Assert.Empty(Tracked(subject));
+            }
+            finally
+            {
+                ClickTrackEmails(module);
+            }
         }
 
         [Fact]

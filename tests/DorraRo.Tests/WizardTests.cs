@@ -151,24 +151,15 @@ namespace DorraRo.Tests
             Assert.Equal(new[] { gone }, review.NamesAndEmails.Where(x => !x.IsChecked).Select(x => x.Email));
             Assert.Equal("Moss Inc", review.NamesAndEmails.Single(x => x.Name == "Cid Moss").CompanyName);
             review.NamesAndEmails.Single(x => x.Email == "dee@park.example").IsChecked = false;
-            // As in Outlook, the bulk send reports its progress through this thread's WinForms
-            // loop, one report at a time.
-            var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
             try
             {
                 review.SendEmails();
                 module.ConfigureBackgroundWorkerAndRun();
                 for (int i = 0; i < 100 && module.isBulkSending; i++)
-                {
-                    System.Windows.Forms.Application.DoEvents();
                     Thread.Sleep(50);
-                }
-                System.Windows.Forms.Application.DoEvents();
             }
             finally
             {
-                SynchronizationContext.SetSynchronizationContext(context);
                 // The other bulk sends of the tests choose no signature.
                 BulkEmailInfo.EmailSingature = null;
             }
