@@ -210,13 +210,15 @@ namespace DorraRo
         }
 
         /// <summary>
-        /// Opens the template editor on a new template; once it is saved, the template list is
-        /// loaded again.
+        /// Opens the template editor on a new template, or on the given one to edit it; once it is
+        /// saved, the template list is loaded again and true is given.
         /// </summary>
-        public void RedirectToAddTempalte()
+        public bool RedirectToAddTempalte(Template template = null)
         {
-            if (new FormAddTemplate(new Template(), false).ShowDialog() == true)
-                WelnelorConfig.TemplateList = WelnelorRequest.GetTemplates();
+            if (new FormAddTemplate(template ?? new Template(), template != null).ShowDialog() != true)
+                return false;
+            WelnelorConfig.TemplateList = WelnelorRequest.GetTemplates();
+            return true;
         }
 
         public async Task GetEmailProfileInfo()
@@ -312,21 +314,22 @@ namespace DorraRo
         /// Sends the bulk email on a background worker: one mail to each recipient of the review
         /// list that is checked and has not unsubscribed. The pane shows the progress meanwhile.
         /// Outlook takes its calls only on its UI thread, so each mail is built and sent there,
-        /// through the synchronization context of the thread that starts the send.
+        /// through the synchronization context of the thread that starts the send. The signature
+        /// is the one chosen at the start: the wizard clears it when it closes.
         /// </summary>
         public void ConfigureBackgroundWorkerAndRun()
         {
             var worker = new BackgroundWorker { WorkerReportsProgress = true };
-            worker.DoWork += BulkWorker_DoWork;
+            var uiContext = SynchronizationContext.Current;
+            var signature = BulkEmailInfo.EmailSingature;
+            worker.DoWork += (sender, e) => BulkWorker_DoWork(worker, uiContext, signature);
             worker.ProgressChanged += BulkWorker_ProgressChanged;
             isBulkSending = true;
-            worker.RunWorkerAsync(SynchronizationContext.Current);
+            worker.RunWorkerAsync();
         }
 
-        private void BulkWorker_DoWork(object sender, DoWorkEventArgs e)
+        private void BulkWorker_DoWork(BackgroundWorker worker, SynchronizationContext uiContext, Models.Signature signature)
         {
-            var worker = (BackgroundWorker)sender;
-            var uiContext = e.Argument as SynchronizationContext;
             try
             {
                 var recipients = BulkEmailOperations.ChosenEmails.Where(x => x.IsChecked && !x.IsUnsubscribed).ToList();
@@ -337,7 +340,7 @@ namespace DorraRo
                     string unsubscribeLink = BulkEmailOperations.PersonalizedEmails?
                         .FirstOrDefault(x => string.Equals(x.Info.Email, recipient.Email, StringComparison.OrdinalIgnoreCase))?.Info.UnsubscribeLink;
                     SendOrPostCallback send = _ => SendPersonalMail(recipient.Email, recipient.Name, recipient.CompanyName, unsubscribeLink,
-                        BulkEmailInfo.SelectedTemplate.Subject, BulkEmailOperations.SelectedTemplate.Body, attachments);
+                        BulkEmailInfo.SelectedTemplate.Subject, BulkEmailOperations.SelectedTemplate.Body, attachments, signature);
                     if (uiContext == null)
                         send(null);
                     else
@@ -373,7 +376,7 @@ namespace DorraRo
             foreach (var attachment in template.Attachments ?? new List<Models.Attachment>())
                 attachments.Add(await FileDownloadAsync(attachment));
             string unsubscribeLink = BulkEmailInfo.EnableUnsubscribe ? UnsubscribeHelper.GetUnsubscribeLinkByAddress(email) : string.Empty;
-            SendPersonalMail(email, name, company, unsubscribeLink, template.Subject, template.Body, attachments);
+            SendPersonalMail(email, name, company, unsubscribeLink, template.Subject, template.Body, attachments, BulkEmailInfo.EmailSingature);
         }
 
         /// <summary>
@@ -381,7 +384,7 @@ namespace DorraRo
         /// placeholders filled, the signature, then the address and unsubscribe link where the
         /// template has no placeholder for them; tracked when the bulk email is.
         /// </summary>
-        private void SendPersonalMail(string address, string name, string company, string unsubscribeLink, string subject, string body, IEnumerable<string> attachments)
+        private void SendPersonalMail(string address, string name, string company, string unsubscribeLink, string subject, string body, IEnumerable<string> attachments, Models.Signature signature)
         {
             body = body ?? string.Empty;
             var profile = WelnelorConfig.EmailProfileModel;
@@ -389,8 +392,8 @@ namespace DorraRo
             string postalAddress = BulkEmailInfo.EnableAddress ? profile.ToString() : string.Empty;
 
             string footer = string.Empty;
-            if (BulkEmailInfo.EmailSingature != null)
-                footer += WelnelorUtils.ReplaceImagePath(BulkEmailInfo.EmailSingature.Body);
+            if (signature != null)
+                footer += WelnelorUtils.ReplaceImagePath(signature.Body);
             if (BulkEmailInfo.EnableAddress && body.IndexOf("{{address}}") == -1)
                 footer += $"<br \\>{postalAddress}";
             if (BulkEmailInfo.EnableUnsubscribe && body.IndexOf("{{unsubscribe link}}") == -1 && body.IndexOf("{{unsubscribelink}}") == -1)

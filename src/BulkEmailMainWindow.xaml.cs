@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Navigation;
+using DorraRo.ViewModel;
 
 namespace DorraRo.Parsers
 {
@@ -20,6 +21,15 @@ namespace DorraRo.Parsers
         private void pagesFrame_Navigated(object sender, NavigationEventArgs e)
         {
             progressPagesBar.SetProgress(e.Content);
+        }
+
+        /// <summary>
+        /// The next run starts with new view models and no signature chosen.
+        /// </summary>
+        private void BulkEmailMainWindow_Closed(object sender, System.EventArgs e)
+        {
+            MainViewModel.GetInstance().Dispose();
+            BulkEmailInfo.EmailSingature = null;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -66,9 +67,21 @@ namespace DorraRo
             }
         }
 
-        private void btnNewTemplate_Click(object sender, RoutedEventArgs e)
+        private async void btnNewTemplate_Click(object sender, RoutedEventArgs e)
         {
-            AddinModule.CurrentInstance.RedirectToAddTempalte();
+            if (AddinModule.CurrentInstance.RedirectToAddTempalte())
+                await FillTemplates();
+        }
+
+        private async void btnEditTemplate_Click(object sender, RoutedEventArgs e)
+        {
+            if (dgAllEmails.SelectedItem is Template)
+            {
+                if (AddinModule.CurrentInstance.RedirectToAddTempalte(dgAllEmails.SelectedItem as Template))
+                    await FillTemplates();
+            }
+            else
+            System.Windows.Forms.MessageBox.Show("Select template from list", "Welnelor", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
         }
 
         private void dgAllEmails_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -81,6 +94,11 @@ namespace DorraRo
         }
 
         private async void EmailTemplates_Loaded(object sender, RoutedEventArgs e)
+        {
+            await FillTemplates();
+        }
+
+        private async Task FillTemplates()
         {
             try
             {

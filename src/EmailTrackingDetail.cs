@@ -88,6 +88,7 @@ namespace DorraRo
         public void SearChQueryProcessing()
         {
             this.searchString = this.webBrowser1.Document.GetElementById("accountName").GetAttribute("value");
+            this.currentPage = 1;
             this.PerformOperation();
         }
 

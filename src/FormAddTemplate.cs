@@ -148,7 +148,8 @@ namespace DorraRo
                         Id = this.Temp.Id,
                         Name = TextBoxTemplateName.Text.Trim(),
                         Subject = TextBoxSubject.Text.Trim(),
-                        Body = bodyContent
+                        Body = bodyContent,
+                        Attachments = this.Temp.Attachments
                     })).Result();
 
                     if (result != null)

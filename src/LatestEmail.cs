@@ -18,7 +18,7 @@ namespace DorraRo
         public string content { get; set; }
         public bool editDisabled { get; set; }
         /// <summary>
-        /// Links are typed as Link6, not the Link7 declared below.
+        /// Links are typed as Link6, not Link7; both are declared below.
         /// </summary>
         public List<Link6> links { get; set; }
         public int id { get; set; }

@@ -200,7 +200,6 @@ namespace CrmService
             if (mail == null) r.User.Mails.Add(mail = new Mail { Code = code, Counter = info.Counter });
             mail.Subject = info.Subject ?? "";
             mail.ClientExtId = info.ClientExtId ?? "";
-            mail.Sender = info.Sender ?? "";
             mail.Recipients = info.Recipients ?? "";
             mail.SentDate = ParseDate(info.SentDate);
             return Json(new { });
@@ -224,7 +223,7 @@ namespace CrmService
             bool filter = int.TryParse(r.Q("countergt"), out gt);
             var mails = Enumerable.Reverse(r.User.Mails)
                 .Where(m => (!filter || m.Counter > gt) && Store.Matches(r.Q("q"), m.Subject, m.Recipients))
-                .OrderByDescending(m => m.SentDate);
+                .OrderByDescending(m => filter ? m.Log.LastOrDefault()?.Date ?? 0 : m.SentDate);
             return Paged(r, mails, m => m);
         }
 
@@ -459,24 +458,12 @@ namespace CrmService
             return Json(new { id = s.Id, status = s.Status, sendAfter = s.SendAfter });
         }
 
-        static readonly Dictionary<string, string> Types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
-        {
-            { ".pdf", "application/pdf" }, { ".txt", "text/plain" }, { ".htm", "text/html" }, { ".html", "text/html" },
-            { ".csv", "text/csv" }, { ".png", "image/png" }, { ".jpg", "image/jpeg" }, { ".jpeg", "image/jpeg" },
-            { ".gif", "image/gif" }, { ".zip", "application/zip" }, { ".doc", "application/msword" },
-            { ".docx", "application/vnd.openxmlformats-officedocument.wordprocessingml.document" },
-            { ".xls", "application/vnd.ms-excel" }, { ".xlsx", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" },
-            { ".ppt", "application/vnd.ms-powerpoint" }, { ".pptx", "application/vnd.openxmlformats-officedocument.presentationml.presentation" },
-        };
-
         Resp UploadAttachment(Req r)
         {
             var part = Multipart(r.Body, r.ContentType).FirstOrDefault(p => p.Name == "file");
             if (part == null) return Error(400, "A multipart/form-data part named file is required");
             var name = string.IsNullOrEmpty(part.FileName) ? "file" : part.FileName;
-            string type;
-            int dot = name.LastIndexOf('.');
-            if (dot < 0 || !Types.TryGetValue(name.Substring(dot), out type)) type = "application/octet-stream";
+            string type = "application/octet-stream";
             string key;
             do key = Store.Hex(10); while (r.User.Uploads.ContainsKey(key));
             r.User.Uploads[key] = new Upload { Key = key, Name = name, Type = type, Data = part.Data };

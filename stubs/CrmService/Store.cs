@@ -46,7 +46,6 @@ namespace CrmService
     internal class Mail
     {
         public string Code, ClientExtId, Subject, Recipients;
-        [JsonIgnore] public string Sender;
         public int Counter;
         public long SentDate;
         public List<LogRec> Log = new List<LogRec>();

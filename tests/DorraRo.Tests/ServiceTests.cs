@@ -104,6 +104,11 @@ namespace DorraRo.Tests
             string code = WelnelorRequest.GetTrackingToken();
             string subject = "Tracked " + code;
             WelnelorRequest.UpdateEmailInfo(new EmailInfo { Subject = subject, Recipients = "zed@zed.example", ClientExtId = "EID-" + code, Sender = ServiceFixture.Email, SentDate = "1700000000000" }, code);
+            // A mail sent later and opened earlier
+            string newer = WelnelorRequest.GetTrackingToken();
+            WelnelorRequest.UpdateEmailInfo(new EmailInfo { Subject = "Newer " + newer, Recipients = "zed@zed.example", SentDate = DateTimeOffset.Now.ToUnixTimeMilliseconds().ToString() }, newer);
+            using (var client = new WebClient())
+                client.DownloadData(new TrackingLinkBuilder().AddToken(newer).Build(WelnelorRequest.GetTrackingBaseUrl()));
 
             var tracked = WelnelorRequest.GetItemPerPage($"{url}/users/{WelnelorConfig.Userid}/emailtracking?size=6&page=0&request_id=outlook_plugin&q=" + code, out var pages, out var count);
             Assert.Equal(1, count);
@@ -124,7 +129,7 @@ namespace DorraRo.Tests
             var stat = WelnelorRequest.GetTrackingStatistics($"{url}/users/{WelnelorConfig.Userid}/emailTrackingStats?email=zed@zed.example&request_id=outlook_plugin");
             Assert.True(stat.tracked >= 1 && stat.opened >= 1);
             var notifications = await (await IWelnelorAPIFactory.GetAPI().GetTrackingItems(6, 0)).Result();
-            Assert.Contains(notifications.TrackingDetails, t => t.Code == code);
+            Assert.Equal(code, notifications.TrackingDetails.First().Code);
 
             WelnelorRequest.DeleteItem($"{url}/users/{WelnelorConfig.Userid}/emailtracking/{code}?request_id=outlook_plugin");
             Assert.Empty(WelnelorRequest.GetItemPerPage($"{url}/users/{WelnelorConfig.Userid}/emailtracking?size=6&page=0&request_id=outlook_plugin&q=" + code, out _, out _));

@@ -155,14 +155,15 @@ namespace DorraRo.Tests
             {
                 review.SendEmails();
                 module.ConfigureBackgroundWorkerAndRun();
-                for (int i = 0; i < 100 && module.isBulkSending; i++)
-                    Thread.Sleep(50);
             }
             finally
             {
-                // The other bulk sends of the tests choose no signature.
+                // The wizard closes as the send starts and clears the signature; the other bulk
+                // sends of the tests choose none.
                 BulkEmailInfo.EmailSingature = null;
             }
+            for (int i = 0; i < 100 && module.isBulkSending; i++)
+                Thread.Sleep(50);
 
             var sent = app.Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderSentMail).Items.Cast<Outlook.MailItem>().ToList();
             Assert.Equal(new[] { "bob@stone.example", "cid@moss.example" }, sent.Select(x => x.To));
