@@ -275,8 +275,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal Recipients(string entries)
         {
-            _recipients = entries.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
-                .Where(e => e.Trim().Length > 0).Select(e => new Recipient(e.Trim())).ToList();
+            _recipients = entries.Split(';').Select(e => e.Trim()).Where(e => e.Length > 0).Select(e => new Recipient(e)).ToList();
         }
 
         public int Count => _recipients.Count;
