@@ -43,6 +43,33 @@ namespace DorraRo.Tests
             return app;
         }
 
+        /// <summary>
+        /// Starts the bulk send as the wizard's UI thread would, runs what is given once it has
+        /// started, and waits for its end. What the worker sends or posts to that thread, its
+        /// progress too, runs at once on the worker, so no form is touched after the send.
+        /// </summary>
+        public static void RunBulkSend(AddinModule module, Action started = null)
+        {
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new InlineContext());
+            try
+            {
+                module.ConfigureBackgroundWorkerAndRun();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+            started?.Invoke();
+            for (int i = 0; i < 100 && module.isBulkSending; i++)
+                Thread.Sleep(50);
+        }
+
+        private class InlineContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => d(state);
+        }
+
         public static Outlook.MailItem Send(Outlook.Application app, string to, string subject)
         {
             var mail = (Outlook.MailItem)app.CreateItem(Outlook.OlItemType.olMailItem);
@@ -162,9 +189,7 @@ namespace DorraRo.Tests
                 new Models.EmailItemModel { Info = new Models.EmailModel { Email = "one@bulk.example", UnsubscribeLink = "http://u/one" } }
             };
 
-            module.ConfigureBackgroundWorkerAndRun();
-            for (int i = 0; i < 100 && module.isBulkSending; i++)
-                Thread.Sleep(50);
+            RunBulkSend(module);
 
             var mail = SentItems(app).Single();
             Assert.Equal("one@bulk.example", mail.To);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using System.Threading.Tasks;
 using DorraRo.Enums;
 using DorraRo.Helpers;
@@ -154,7 +153,7 @@ namespace DorraRo.Tests
             try
             {
                 review.SendEmails();
-                module.ConfigureBackgroundWorkerAndRun();
+                AddinModuleTests.RunBulkSend(module, () => BulkEmailInfo.EmailSingature = null);
             }
             finally
             {
@@ -162,8 +161,6 @@ namespace DorraRo.Tests
                 // sends of the tests choose none.
                 BulkEmailInfo.EmailSingature = null;
             }
-            for (int i = 0; i < 100 && module.isBulkSending; i++)
-                Thread.Sleep(50);
 
             var sent = app.Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderSentMail).Items.Cast<Outlook.MailItem>().ToList();
             Assert.Equal(new[] { "bob@stone.example", "cid@moss.example" }, sent.Select(x => x.To));
