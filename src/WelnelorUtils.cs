@@ -46,23 +46,6 @@ namespace DorraRo
             string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss} [{type}] [{source}] {message}";
             if (!string.IsNullOrEmpty(details))
                 line += " - " + details;
-            Write(line);
-        }
-
-        /// <summary>
-        /// Logs an error with the exception's type and message; withStackTrace adds its stack
-        /// trace.
-        /// </summary>
-        public static void LogWriter(string message, MessageSource source, Exception exception, bool withStackTrace = false)
-        {
-            string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss} [{MessageType.Error}] [{source}] {message} - {exception?.GetType().Name}: {exception?.Message}";
-            if (withStackTrace && exception != null)
-                line += Environment.NewLine + exception.StackTrace;
-            Write(line);
-        }
-
-        private static void Write(string line)
-        {
             try
             {
                 LogFile.Append(line);
@@ -71,6 +54,18 @@ namespace DorraRo
             {
                 // A log that cannot be written must not stop the add-in.
             }
+        }
+
+        /// <summary>
+        /// Logs an error with the exception's type and message; withStackTrace adds its stack
+        /// trace.
+        /// </summary>
+        public static void LogWriter(string message, MessageSource source, Exception exception, bool withStackTrace = false)
+        {
+            string details = $"{exception?.GetType().Name}: {exception?.Message}";
+            if (withStackTrace && exception != null)
+                details += Environment.NewLine + exception.StackTrace;
+            LogWriter(message, source, MessageType.Error, details);
         }
 
         /// <summary>
