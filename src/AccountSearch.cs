@@ -270,9 +270,8 @@ namespace DorraRo
                     // currentPage is 1-based but the API page is zero-based, hence currentPage -
                     // 1. totalPage and itemCount are filled from the response.
                     List<NewAccountObject> list = WelnelorRequest.GetObjectList<NewAccountObject>(string.Format(ObjectqueryString, WelnelorConfig.Userid, itemPerpage, currentPage - 1, searchQuery), out totalPage, out this.itemCount);
-                    // The search suffix is used for one request only. Paging after a search
-                    // therefore requests the list without q.
-                    searchQuery = string.Empty;
+                    // The search suffix stays until the next search, so paging after a search
+                    // pages through its results.
                     foreach (NewAccountObject obj in list)
                     {
                         string address = string.Empty;
@@ -293,7 +292,6 @@ namespace DorraRo
                 {
                     contactList = WelnelorRequest.GetObjectList<ContactRequest>(string.Format(ObjectqueryString, WelnelorConfig.Userid,
                     itemPerpage, currentPage - 1, searchQuery), out totalPage, out this.itemCount);
-                    searchQuery = string.Empty;
                     foreach (ContactRequest obj in contactList)
                     {
                         string address = string.Empty;
@@ -324,7 +322,6 @@ namespace DorraRo
                 {
                     leadList = WelnelorRequest.GetObjectList<LeadRequest>(string.Format(ObjectqueryString, WelnelorConfig.Userid,
                     itemPerpage, currentPage - 1, searchQuery), out totalPage, out this.itemCount);
-                    searchQuery = string.Empty;
 
                     foreach (LeadRequest obj in leadList)
                     {
@@ -355,7 +352,6 @@ namespace DorraRo
                 {
                     List<OpportunityRequest> list = WelnelorRequest.GetObjectList<OpportunityRequest>(string.Format(ObjectqueryString, WelnelorConfig.Userid,
                     itemPerpage, currentPage - 1, searchQuery), out totalPage, out this.itemCount);
-                    searchQuery = string.Empty;
 
                     foreach (OpportunityRequest obj in list)
                     {
@@ -761,14 +757,15 @@ namespace DorraRo
             if (bool.Parse(chkValue))
             {
                 // The window title decides between leads and contacts. Only the rows of the
-                // current page are added.
+                // current page that are not yet selected are added.
                 if (Text.Contains("Lead"))
                 {
                     if (leadList != null)
                     {
                         foreach (LeadRequest lead in leadList)
                         {
-                            leadFullInfo.Add(lead.name + "<" + lead.email + ">");
+                            if (!leadFullInfo.Contains(lead.name + "<" + lead.email + ">"))
+                                leadFullInfo.Add(lead.name + "<" + lead.email + ">");
                         }
                     }
                 }
@@ -778,7 +775,8 @@ namespace DorraRo
                     {
                         foreach (ContactRequest lead in contactList)
                         {
-                            leadFullInfo.Add(lead.name + "<" + lead.email + ">");
+                            if (!leadFullInfo.Contains(lead.name + "<" + lead.email + ">"))
+                                leadFullInfo.Add(lead.name + "<" + lead.email + ">");
                         }
                     }
                 }
@@ -809,10 +807,12 @@ namespace DorraRo
         public void SearchAccount()
         {
             // searchText is kept so the box is refilled after the page reloads. An empty box
-            // leaves searchQuery empty, which lists everything.
+            // leaves searchQuery empty, which lists everything. A search starts at page 1.
             searchText = webBrowser1.Document.GetElementById("accountName").GetAttribute("value");
+            searchQuery = string.Empty;
             if (!string.IsNullOrEmpty(searchText))
                 searchQuery = "&q=" + Uri.EscapeDataString(searchText.Trim());
+            currentPage = 1;
 
             GetAllAccounts();
         }

@@ -137,7 +137,7 @@ namespace DorraRo
             {
                 ButtonRemove.IsEnabled = true;
 
-                if (attachments.Count > 5 || ofd.FileNames.Length > 5)
+                if (attachments.Count + ofd.FileNames.Length > 5)
                 {
                     System.Windows.Forms.MessageBox.Show("Only 5 and less than 5 files are allow", "Attachment", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
                 }
@@ -251,8 +251,9 @@ namespace DorraRo
                     TabControlitem.SelectedIndex = 1;
                     second.Visibility = Visibility.Visible;
                     int k = 1;
-                    // Recipients without an email address are skipped and use no index number.
-                    foreach (EmailDetailInfo details in emailinfos)
+                    // Recipients without an email address are skipped and use no index number. A
+                    // list that did not come back lists nobody.
+                    foreach (EmailDetailInfo details in emailinfos ?? new List<EmailDetailInfo>())
                     {
                         if (string.IsNullOrEmpty(details.Email))
                         {

@@ -39,8 +39,9 @@ namespace DorraRo
                 // Cancel the event navigatation.
                 e.Cancel = true;
 
-                // Use the default Web browser to navigate.
-                System.Diagnostics.Process.Start(e.Uri.ToString());
+                // Use the default Web browser to navigate; only web and mail links are handed on.
+                if (e.Uri.Scheme == System.Uri.UriSchemeHttp || e.Uri.Scheme == System.Uri.UriSchemeHttps || e.Uri.Scheme == System.Uri.UriSchemeMailto)
+                    System.Diagnostics.Process.Start(e.Uri.ToString());
             }
         }
     }

@@ -152,10 +152,10 @@ namespace DorraRo.Forms
         {
             if (webBrowser.Document.GetElementById("tableEmailsBody").InnerHtml != null)
             {
-                // String.Remove returns a new string and the result is discarded, so the table
-                // body is left as it is.
-                webBrowser.Document.GetElementById("tableEmailsBody").InnerHtml.Remove(0);
+                // The table body and the previews are rebuilt on every Next.
+                webBrowser.Document.GetElementById("tableEmailsBody").InnerHtml = string.Empty;
             }
+            EmailItemToBody.Clear();
             string selectedAccount = webBrowser.Document.InvokeScript("getSelectedAccount") as string;
             if (string.IsNullOrEmpty(selectedAccount))
             {
@@ -177,7 +177,7 @@ namespace DorraRo.Forms
                 // The edited subject and body in the page overwrite the chosen template object
                 // itself, so later runs start from the edited text.
                 temp.Body = webBrowser.Document.GetElementById("textBody").InnerHtml ?? temp.Body;
-                temp.Name = webBrowser.Document.GetElementById("textSubject").InnerText ?? temp.Name;
+                temp.Subject = webBrowser.Document.GetElementById("textSubject").InnerText ?? temp.Subject;
                 senderAddress = webBrowser.Document.InvokeScript("getSelectedAccount") as string;
                 BulkEmailInfo.EnableTrack = Convert.ToBoolean(webBrowser.Document.InvokeScript("getCheckTrackEmail"));
                 BulkEmailInfo.SelectedTemplate = temp;
@@ -196,7 +196,7 @@ namespace DorraRo.Forms
                     // Index starts at 1 and only counts recipients with an email, so row numbers
                     // stay contiguous when blanks are skipped.
                     int index = 1;
-                    foreach (var emailInfoItem in emailsInfoList)
+                    foreach (var emailInfoItem in emailsInfoList ?? new List<EmailDetailInfo>())
                     {
                         if(string.IsNullOrEmpty(emailInfoItem.Email))
                         {
@@ -238,8 +238,6 @@ namespace DorraRo.Forms
                             IndexNumber = index
                         };
                         webBrowser.Document.InvokeScript("addItemToTable", new object[] { tableEmailItem });
-                        // Entries from earlier presses of Next are never cleared, so a second run
-                        // adds more rows whose IndexNumber repeats the earlier ones.
                         if (!EmailItemToBody.ContainsKey(tableEmailItem))
                             EmailItemToBody.Add(tableEmailItem, emailBuilder.ToString());
                         index++;
@@ -328,9 +326,9 @@ namespace DorraRo.Forms
             List<string> ExistingFiles = innerHtml == null ? new List<string>() : innerHtml.Split(';').ToList();
             if (openFileResult == DialogResult.OK)
             {
-                // Rejects the pick when more than 5 names already exist or more than 5 were
-                // chosen; an empty element still splits into one entry.
-                if (ExistingFiles.Count > 5 || openFile.FileNames.Length > 5)
+                // Rejects the pick when the names already listed and the ones chosen come to more
+                // than 5; an empty element still splits into one entry.
+                if (ExistingFiles.Count + openFile.FileNames.Length > 5)
                 {
                     MessageBox.Show("Only 5 and less than 5 files are allow", "Attachment", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
@@ -338,8 +336,7 @@ namespace DorraRo.Forms
                 {
                     foreach (var openFileName in openFile.SafeFileNames)
                     {
-                        // Stops adding once the list passes 5, so with the checks above the list
-                        // can end up holding 6 names.
+                        // Stops adding once the list passes 5.
                         if (ExistingFiles.Count() > 5)
                         {
                             break;
@@ -354,6 +351,7 @@ namespace DorraRo.Forms
                     }
                 }
             }
+            openFile.Dispose();
     }
 
     public void ButtonRemove_Click()

@@ -64,7 +64,8 @@ namespace DorraRo.Forms
         private void button_monday_morning_Click(object sender, EventArgs e)
         {
             // The offset counts days until the next Monday, from 0 to 6. On a Wednesday it is (1 -
-            // 3 + 7) % 7 = 5. On a Monday it is 0, so the result is today at 08:00.
+            // 3 + 7) % 7 = 5. On a Monday it is 0, so the result is today at 08:00, or next
+            // Monday once that has passed.
             today = DateTime.Now;
 
             //0 sunday
@@ -72,6 +73,8 @@ namespace DorraRo.Forms
             int day = ((int)DayOfWeek.Monday - (int)today.DayOfWeek + 7) % 7;
             TimeSpan eight_hours = new TimeSpan(8, 0, 0);
             sendingTime = today.AddDays(day).Date + eight_hours;
+            if (sendingTime <= today)
+                sendingTime = sendingTime.AddDays(7);
             updateLabel();
         }
 

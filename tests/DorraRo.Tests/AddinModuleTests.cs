@@ -254,6 +254,9 @@ namespace DorraRo.Tests
             {
                 form.UseMailItem(mail);
                 form.Show();
+                ((System.Windows.Forms.Button)form.Controls.Find("button_monday_morning", true).Single()).PerformClick();
+                var monday = DateTime.Parse(form.Controls.Find("label_sending_time", true).Single().Text);
+                Assert.True(monday > DateTime.Now && monday <= DateTime.Now.AddDays(7) && monday.DayOfWeek == DayOfWeek.Monday && monday.Hour == 8, monday.ToString());
                 ((System.Windows.Forms.Button)form.Controls.Find("button_tomorrow_morning", true).Single()).PerformClick();
                 try
                 {
