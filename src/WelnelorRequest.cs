@@ -473,8 +473,7 @@ namespace DorraRo
                     }
                     catch (Exception exp)
                     {
-                        // The counter is not reset after the last failure, so while it stays at 3,
-                        // later calls make a single attempt without retrying.
+                        // The counter is reset after the last failure, so the next call retries too.
                         if (maxTry < 3)
                         {
                             WelnelorUtils.LogWriter($"Trying to Get Tracking token in Attempt: {maxTry}", MessageSource.Detail, exp);
@@ -486,6 +485,7 @@ namespace DorraRo
 
 
                         WelnelorUtils.LogWriter($"Failed to get Tracking Token 1", MessageSource.Detail, exp);
+                        maxTry = 0;
                     }
                 }
             }
@@ -1287,8 +1287,7 @@ namespace DorraRo
         }
 
         /// <summary>
-        /// Returns the body as Base64 whatever the HTTP status, so an error page would come back as
-        /// file content. Exceptions propagate.
+        /// Returns the body as Base64; an error status throws, and exceptions propagate.
         /// </summary>
         public static async Task<FileModel> FileDownload(string url, string fileName)
         {
@@ -1296,6 +1295,7 @@ namespace DorraRo
             {
                 client.addDefaultHeaders();
                 var response = await client.GetAsync(url);
+                response.EnsureSuccessStatusCode();
                 var responseContent = await response.Content.ReadAsByteArrayAsync();
 
                 string fileBase64Content = Convert.ToBase64String(responseContent);

@@ -36,8 +36,8 @@ namespace DorraRo.Commands
         public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(ICommand), typeof(CommandReference), new PropertyMetadata(OnCommandChanged));
 
         /// <summary>
-        /// The handlers in CanExecuteChanged at this moment move from the old command to the new
-        /// one. Handlers added later are not passed on.
+        /// The reference listens to the bound command and raises its own CanExecuteChanged
+        /// whenever that command raises it.
         /// </summary>
         private static void OnCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -46,12 +46,17 @@ namespace DorraRo.Commands
             var newCommand = e.NewValue as ICommand;
             if (oldCommand != null)
             {
-                oldCommand.CanExecuteChanged -= commandReference.CanExecuteChanged;
+                oldCommand.CanExecuteChanged -= commandReference.Command_CanExecuteChanged;
             }
             if (newCommand != null)
             {
-                newCommand.CanExecuteChanged += commandReference.CanExecuteChanged;
+                newCommand.CanExecuteChanged += commandReference.Command_CanExecuteChanged;
             }
+        }
+
+        private void Command_CanExecuteChanged(object sender, EventArgs e)
+        {
+            CanExecuteChanged?.Invoke(this, e);
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace DorraRo.Controls
 
         public AttachButton()
         {
-            this.DoubleBuffered = true;
+            base.DoubleBuffered = true;
             // Hover changes only the colors, and Invalidate forces the repaint.
             this.MouseEnter += (sender, e) =>
             {
@@ -74,6 +74,7 @@ namespace DorraRo.Controls
             g.FillRectangle(borderBrush, (this.Height / 2) + _borderThicknessByTwo, _borderThicknessByTwo, this.Width - this.Height - _borderThickness, this.Height - _borderThickness);
 
             g.DrawImage(img, 10, 2, 35, 35);
+            img.Dispose();
             borderBrush.Dispose();
             borderBrush = new SolidBrush(_isHovering ? _onHoverTextColor : _textColor);
             var strSize = g.MeasureString(this.Text, this.Font);
@@ -81,6 +82,7 @@ namespace DorraRo.Controls
             // px icon.
             g.DrawString(this.Text, this.Font, borderBrush, (this.Width - strSize.Width + 35) / 2,
                 (this.Height - strSize.Height) / 2);
+            borderBrush.Dispose();
         }
 
         public Color BorderColor { get => _borderColor; set { _borderColor = value; this.Invalidate(); } }
@@ -93,6 +95,6 @@ namespace DorraRo.Controls
 
         public Color TextColor { get => _textColor; set { _textColor = value; this.Invalidate(); } }
         public Color OnHoverTextColor { get => _onHoverTextColor; set { _onHoverTextColor = value; this.Invalidate(); } }
-        public new bool DoubleBuffered { get; }
+        public new bool DoubleBuffered { get => base.DoubleBuffered; }
     }
 }

@@ -12,13 +12,13 @@ namespace DorraRo.Helpers
     {
         public CheckVersionHelper()
         {
-            Timer = new DispatcherTimer() { Interval = CheckInterval };
+            Timer = new DispatcherTimer() { Interval = new TimeSpan(0, 2, 0) };
             Timer.Tick += Timer_Tick;
         }
 
         public DispatcherTimer Timer { get; }
 
-        public TimeSpan CheckInterval { get; set; } = new TimeSpan(0, 2, 0);
+        public TimeSpan CheckInterval { get { return Timer.Interval; } set { Timer.Interval = value; } }
 
         private async void Timer_Tick(object sender, EventArgs e)
         {
@@ -29,7 +29,7 @@ namespace DorraRo.Helpers
             }
             try
             {
-                RegistryKey key = Registry.CurrentUser.OpenSubKey("Welnelor", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey("Welnelor", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl))
                 if (key != null)
                 {
                     object val = key.GetValue("lastChekedDate");

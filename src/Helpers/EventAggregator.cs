@@ -27,8 +27,8 @@ namespace DorraRo.Helpers
             EventAggregator = eventAggregator;
         }
         /// <summary>
-        /// The finalizer unsubscribes a collected subscription, removing it from the aggregator
-        /// list.
+        /// The aggregator list holds the subscription, so Publish unsubscribes one whose target has
+        /// been collected; the finalizer unsubscribes one that has left the list undisposed.
         /// </summary>
         ~Subscription()
         {
@@ -70,7 +70,10 @@ namespace DorraRo.Helpers
         public void Publish<TMessageType>(TMessageType message)
         {
             var messageType = typeof(TMessageType);
-            if (subscriber.ContainsKey(messageType))
+            bool subscribed;
+            lock (lockObj)
+                subscribed = subscriber.ContainsKey(messageType);
+            if (subscribed)
             {
                 IList listSubscriptions;
                 lock (lockObj)
@@ -82,6 +85,8 @@ namespace DorraRo.Helpers
                 foreach (Subscription<TMessageType> subscription in listSubscriptions)
                 {
                     var action = subscription.CreatAction();
+                    if (action == null)
+                        subscription.Dispose();
                     action?.Invoke(message);
                 }
             }
@@ -110,7 +115,10 @@ namespace DorraRo.Helpers
         public void UnSbscribe<TMessageType>(Subscription<TMessageType> subscription)
         {
             var messageType = typeof(TMessageType);
-            if (subscriber.ContainsKey(messageType))
+            bool subscribed;
+            lock (lockObj)
+                subscribed = subscriber.ContainsKey(messageType);
+            if (subscribed)
             {
                 lock (lockObj)
                 {

@@ -19,14 +19,12 @@ namespace DorraRo.Helpers
     {
         public DispatcherTimer Timer { get; }
         private int _itemCount;
-        public TimeSpan CheckInterval { get; set; } = new TimeSpan(0, 0, 30);
+        public TimeSpan CheckInterval { get { return Timer.Interval; } set { Timer.Interval = value; } }
         private NotificationWindow _notification;
 
         public NotificationsHelper()
         {
-            // The interval is copied once here, so setting CheckInterval later does not change the
-            // running timer.
-            Timer = new DispatcherTimer {Interval = CheckInterval};
+            Timer = new DispatcherTimer {Interval = new TimeSpan(0, 0, 30)};
             Timer.Tick += Timer_Tick;
         }
 
@@ -45,7 +43,8 @@ namespace DorraRo.Helpers
         {
             var res = await IWelnelorAPIFactory.GetAPI().GetTrackingItems(6, 0);
 
-            return res.IsSuccess ? await res.Result() : new TrackingRequestTemplate();
+            // A failed poll keeps the last count, so opens during the failure are still notified.
+            return res.IsSuccess ? await res.Result() : new TrackingRequestTemplate { ItemCount = _itemCount };
         }
 
         private async void Timer_Tick(object sender, EventArgs e)
@@ -99,9 +98,6 @@ namespace DorraRo.Helpers
 
         private string GetDate(TrackingDetail trackingObject)
         {
-            // This sets the culture of the whole UI thread to en-US, so the else branch below is
-            // never taken.
-            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
             var cultureInfo = Thread.CurrentThread.CurrentCulture;
             var res = "";
             if (cultureInfo.Name == "en-US")

@@ -24,6 +24,7 @@ namespace DorraRo.Helpers
                 // Any registry failure is swallowed, so callers get no signal whether the values
                 // were written.
                 oRegKey.SetValue("Encoding", enableEdit, RegistryValueKind.Binary);
+                oRegKey.Close();
             }
             catch (Exception)
             {

@@ -11,11 +11,11 @@ namespace DorraRo.Helpers
     public class UnsubscribeListUpdater
     {
         public DispatcherTimer Timer { get; }
-        public TimeSpan CheckInterval { get; set; } = new TimeSpan(0, 0, 30);
+        public TimeSpan CheckInterval { get { return Timer.Interval; } set { Timer.Interval = value; } }
 
         public UnsubscribeListUpdater()
         {
-            Timer = new DispatcherTimer { Interval = CheckInterval };
+            Timer = new DispatcherTimer { Interval = new TimeSpan(0, 0, 30) };
             Timer.Tick += Timer_Tick;
             Timer.Start();
         }

@@ -183,7 +183,8 @@ namespace DorraRo.WelnelorCore.Web.Implementations.WebRequestBuilding
 
 		IWebRequestBuilder<T> IWebRequestBuilder<T>.AndContentIsWwwFormUrlEncoded(object content)
 		{
-			_content = JsonConvert.SerializeObject(content);
+			// The content is already form-encoded and is written as it is.
+			_content = content;
 			_contentType = "application/x-www-form-urlencoded";
 
 			return this;

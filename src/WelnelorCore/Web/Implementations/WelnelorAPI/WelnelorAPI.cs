@@ -76,9 +76,8 @@ namespace DorraRo.WelnelorCore.Web.Implementations.WelnelorAPI
 				// always gets a readable failure text for a WebException.
 				var errorMessage = "Please contact Welnelor support";
 				// ex.Response is null when the request never reached the server (DNS failure,
-				// timeout), so this line then throws a NullReferenceException out of the catch
-				// block. Only a response with headers gets a message here.
-				var subStatus = ex.Response.Headers?.GetValues("X-SubStatus")?.FirstOrDefault();
+				// timeout). Only a response with headers gets a message here.
+				var subStatus = ex.Response?.Headers?.GetValues("X-SubStatus")?.FirstOrDefault();
 				if (subStatus != null)
 				{
 					switch (subStatus)
