@@ -60,9 +60,8 @@ namespace DorraRo
 
         private void ButtonDelete_Click(object sender, RoutedEventArgs e)
         {
-            // The row comes from the grid's current selection, not from the button that was
-            // clicked.
-            var row = this.gridReview.SelectedItem as EmailViewModel;
+            // The row is the one whose button was clicked, whatever the grid has selected.
+            var row = (sender as FrameworkElement).DataContext as EmailViewModel;
             ObservableCollection<EmailViewModel> models = (this.DataContext as BulkEmailReviewSubmitViewModel).NamesAndEmails;
 
             // Only the counter that matches the row's state goes down, so the two labels keep
@@ -93,7 +92,7 @@ namespace DorraRo
 
         private void ButtonPreview_Click(object sender, RoutedEventArgs e)
         {
-            var row = this.gridReview.SelectedItem as EmailViewModel;
+            var row = (sender as FrameworkElement).DataContext as EmailViewModel;
             // The personalised body is matched to the row by e-mail, ignoring case. If nothing
             // matches, the preview window gets a null body.
             var body = (this.DataContext as BulkEmailReviewSubmitViewModel).PersonalizeEmails.Where(x => x.Info.Email.ToLower() == row.Email.ToLower()).Select(x => x.Body).FirstOrDefault();

@@ -37,6 +37,7 @@ namespace DorraRo
             // is still there when the page is recreated by navigation.
             this.DataContext = MainViewModel.GetInstance().SelectTemplateViewModel;
             this.comboboxTemplates.SelectionChanged += this.ComboboxTemplates_SelectionChanged;
+            this.templateEditor.LoadCompleted += this.TemplateEditor_LoadCompleted;
         }
 
         private void ComboboxTemplates_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -68,10 +69,6 @@ namespace DorraRo
                     // window is active at that moment.
                     thread.SetApartmentState(System.Threading.ApartmentState.MTA);
                     thread.Start();
-                    var htmlDocument = (IHTMLDocument2)templateEditor.Document;
-                    // Design mode makes the loaded body editable. Next_Click reads the edited
-                    // innerHTML back from this document.
-                    htmlDocument.designMode = "On";
 
                     this.AddAttachments();
                     e.Handled = true;
@@ -88,39 +85,55 @@ namespace DorraRo
         }
 
         /// <summary>
+        /// The template's body has loaded into the editor: design mode makes it editable, and
+        /// Next_Click reads the edited innerHTML back from this document.
+        /// </summary>
+        private void TemplateEditor_LoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs e)
+        {
+            ((IHTMLDocument2)this.templateEditor.Document).designMode = "On";
+        }
+
+        /// <summary>
         /// Old attachments are cleared first, so switching templates does not add to the previous
         /// list. Files are downloaded one at a time, and each one is polled once a second until it
-        /// has run to completion.
+        /// has ended; one that failed is left out, and a newer template choice stops the loop.
         /// </summary>
         private async void AddAttachments()
         {
             this.TrackAttachmentsControl.RemoveAllAttachments();
             this.TrackAttachmentsControl.UpdateControl();
 
-            // Returning here leaves the editor and loader visibility as they were.
-            if (BulkEmailOperations.SelectedTemplate == null || BulkEmailOperations.SelectedTemplate.Attachments == null) return;
+            // Without attachments the editor shows at once, also while an earlier template's files
+            // were still loading.
+            if (BulkEmailOperations.SelectedTemplate == null || BulkEmailOperations.SelectedTemplate.Attachments == null)
+            {
+                this.templateEditor.Visibility = Visibility.Visible;
+                this.taskLoader.Visibility = Visibility.Hidden;
+                return;
+            }
 
             this.templateEditor.Visibility = Visibility.Hidden;
             this.taskLoader.Visibility = Visibility.Visible;
-            foreach (var attachment in BulkEmailOperations.SelectedTemplate.Attachments)
+            var template = BulkEmailOperations.SelectedTemplate;
+            foreach (var attachment in template.Attachments)
             {
                 var worker = AddinModule.CurrentInstance.FileDownloadAsync(attachment);
-                while (worker.Status != TaskStatus.RanToCompletion)
+                while (!worker.IsCompleted)
                 {
                     await Task.Delay(1000);
                 }
 
-                this.TrackAttachmentsControl.AttachFile(worker.Result);
+                // A newer template's own call has cleared the list and shows its files.
+                if (template != BulkEmailOperations.SelectedTemplate)
+                    return;
+                if (worker.Status == TaskStatus.RanToCompletion)
+                    this.TrackAttachmentsControl.AttachFile(worker.Result);
                 this.TrackAttachmentsControl.UpdateControl();
             }
 
-            // The editor comes back only when every template attachment is listed. Otherwise the
-            // loader stays visible.
-            if (this.TrackAttachmentsControl.AttachedFilesNames.Items.Count == BulkEmailOperations.SelectedTemplate.Attachments.Count)
-            {
-                this.templateEditor.Visibility = Visibility.Visible;
-                this.taskLoader.Visibility = Visibility.Hidden;
-            }
+            // The editor comes back once every download of the template has ended.
+            this.templateEditor.Visibility = Visibility.Visible;
+            this.taskLoader.Visibility = Visibility.Hidden;
         }
 
         private string ChangeEncoding(string input)
@@ -128,7 +141,7 @@ namespace DorraRo
             try
             {
                 // Convert from UTF-16 to UTF-8.
-                byte[] utf8 = Encoding.Unicode.GetBytes(input);
+                byte[] utf8 = Encoding.Convert(Encoding.Unicode, Encoding.UTF8, Encoding.Unicode.GetBytes(input));
                 return Encoding.UTF8.GetString(utf8);
             }
             catch (Exception e)
@@ -423,7 +436,7 @@ namespace DorraRo
                                 {
                                     names += x.Name + Environment.NewLine;
                                 });
-                                names.TrimEnd();
+                                names = names.TrimEnd();
                                 emailBody.AppendLine(names);
                             }
                         }

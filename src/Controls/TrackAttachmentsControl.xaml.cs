@@ -266,17 +266,17 @@ namespace DorraRo.Controls
         }
 
         /// <summary>
-        /// Only works when the DataContext is a SelectTemplateViewModel. The current options are
-        /// copied into BulkEmailInfo and CreateLeadConfig before the dialog opens.
+        /// The current options are copied into BulkEmailInfo and CreateLeadConfig before the
+        /// dialog opens.
         /// </summary>
         private void SendTestEmailButton_OnClick(object sender, RoutedEventArgs e)
         {
-            var viewModel = (this.DataContext as SelectTemplateViewModel);
-            BulkEmailInfo.EnableTrack = viewModel.TrackAttachmentsViewModel.TrackEmail;
-            BulkEmailInfo.EnableAddress = viewModel.TrackAttachmentsViewModel.AddAddress;
-            BulkEmailInfo.EnableUnsubscribe = viewModel.TrackAttachmentsViewModel.AddUnsubscribe;
-            CreateLeadConfig.CreateLead = viewModel.TrackAttachmentsViewModel.CreateLead;
-            CreateLeadConfig.NumberOfOpens = viewModel.TrackAttachmentsViewModel.NumberOfOpens;
+            var viewModel = GetViewModel();
+            BulkEmailInfo.EnableTrack = viewModel.TrackEmail;
+            BulkEmailInfo.EnableAddress = viewModel.AddAddress;
+            BulkEmailInfo.EnableUnsubscribe = viewModel.AddUnsubscribe;
+            CreateLeadConfig.CreateLead = viewModel.CreateLead;
+            CreateLeadConfig.NumberOfOpens = viewModel.NumberOfOpens;
             var testEmailWindow = new SendTestEmailWindow();
             // Only a confirmed dialog leads to PrepareTestEmail; closing or cancelling skips it.
             if (testEmailWindow.ShowDialog() == true)

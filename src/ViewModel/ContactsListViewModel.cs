@@ -26,11 +26,11 @@ namespace DorraRo.ViewModel
         
         private string searchQuery = "";
         /// <summary>
-        /// The setter stores the value with the "&amp;q=" prefix, so it can be appended straight to
-        /// a request URL. Once set, even to "", SearchQuery is never empty, and FillEmails then
-        /// always refetches.
+        /// The setter stores the value escaped, with the "&amp;q=" prefix, so it can be appended
+        /// straight to a request URL. Once set, even to "", SearchQuery is never empty, and
+        /// FillEmails then always refetches.
         /// </summary>
-        public string SearchQuery { get { return searchQuery; } set { searchQuery = "&q=" + value; RaisePropertyChanged("SearchQuery"); } }
+        public string SearchQuery { get { return searchQuery; } set { searchQuery = "&q=" + Uri.EscapeDataString(value); RaisePropertyChanged("SearchQuery"); } }
 
         private int currentPage = 1;
         public int CurrentPage { get { return currentPage; } set { currentPage = value; RaisePropertyChanged("CurrentPage"); } }
@@ -123,7 +123,7 @@ namespace DorraRo.ViewModel
         /// <summary>
         /// Uses the cached lead or contact lists unless there is no cache, a search is active or
         /// the cached page count is 0. Otherwise it fetches every server batch with a page size of
-        /// 99999 and joins them.
+        /// 99999, from the first, and joins them.
         /// </summary>
         public void FillEmails()
         {
@@ -143,7 +143,7 @@ namespace DorraRo.ViewModel
                     if ((WelnelorConfig.LeadEmails == null) || !String.IsNullOrEmpty(SearchQuery) || WelnelorConfig.LeadEmailsPagesCount == 0)
                     {
                         var leadsconf = WelnelorRequest.GetObjectList<LeadRequest>(
-                                string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, currentPage - 1, SearchQuery), out batchCount, out totalElements);
+                                string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, 0, SearchQuery), out batchCount, out totalElements);
                         leads = leadsconf;
                         if (batchCount > 1)
                         {
@@ -184,7 +184,7 @@ namespace DorraRo.ViewModel
                     if ((WelnelorConfig.ContactEmails == null) || !String.IsNullOrEmpty(SearchQuery) || WelnelorConfig.ContactEmailsPagesCount == 0)
                     {
                         var contactsconf = WelnelorRequest.GetObjectList<ContactRequest>(
-                                string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, currentPage - 1, SearchQuery), out batchCount, out totalElements);
+                                string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&emailOnly=true", WelnelorConfig.Userid, 99999, 0, SearchQuery), out batchCount, out totalElements);
                         contacts = contactsconf;
                         if (batchCount > 1)
                         {

@@ -96,6 +96,11 @@ namespace DorraRo.Tests
 
             Assert.Equal(Enumerable.Range(41, 5).Select(i => $"lead{i}@pick.example"), model.EmailListToDisplay.Select(x => x.Email));
             Assert.Equal(new[] { "lead42@pick.example" }, model.EmailListToDisplay.Where(x => x.IsChecked).Select(x => x.Email));
+
+            // A fetch while on a later page still starts from the service's first batch
+            model.SearchQuery = "lead07";
+            model.FillEmails();
+            Assert.Equal("Lead 07", model.EmailList.Single().Name);
         }
 
         [Fact]
