@@ -31,6 +31,9 @@ namespace OutlookHost
                 Dispatcher.PushFrame(frame);
             };
             dispatcherPump.Start();
+            // As on Outlook, an exception a form raises on the UI thread is reported and the loop
+            // goes on.
+            System.Windows.Forms.Application.ThreadException += (s, e) => Console.WriteLine($"failed: {e.Exception.GetType().Name}: {e.Exception.Message}");
 
             var app = new Application(args.Length > 0 ? args[0] : "me@example.com");
             var module = new AddinModule();
