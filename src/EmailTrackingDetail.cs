@@ -373,7 +373,7 @@ namespace DorraRo
                     }
 
                     if (counter.HasValue && counter.Value != 0)
-                        spinner.Style = "display:none;";
+                        this.webBrowser1.Invoke(new MethodInvoker(() => spinner.Style = "display:none;"));
 
                     if (!isFound && !this.isCanceled)
                         MessageBox.Show("Email not found.", "Welnelor", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -399,7 +399,8 @@ namespace DorraRo
             {
                 foreach (object itemArr in folder.Items)
                 {
-                    itemsCollection.Add(itemArr as MailItem);
+                    if (itemArr is MailItem mail)
+                        itemsCollection.Add(mail);
                 }
 
                 // Recursion, process subfolders
@@ -557,6 +558,9 @@ namespace DorraRo
                 }
 
                 percentage = (curPage * 100) / totlPageExp;
+                // The form may have been closed while the page was fetched.
+                if (this.isCanceled)
+                    return;
                 this.webBrowser1.Invoke(
                     new MethodInvoker(
                         () =>

@@ -92,7 +92,7 @@ namespace DorraRo
 
         /// <summary>
         /// Save, Cancel and Delete are turned off while a request is running, and every early
-        /// return turns them back on.
+        /// return and a failed request turn them back on.
         /// </summary>
         private void ChangeButtonsState(bool flag)
         {
@@ -206,6 +206,7 @@ namespace DorraRo
             catch (Exception ex)
             {
                 WelnelorUtils.LogWriter("An error occurred during saving template", MessageSource.Template, ex, true);
+                ChangeButtonsState(true);
             }
         }
 

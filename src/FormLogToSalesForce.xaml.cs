@@ -16,10 +16,11 @@ namespace DorraRo
     {
         private string _subject = string.Empty;
         private string _description = string.Empty;
+        private string _senderAddress = string.Empty;
         private SelectedSfObject selectedLeadContact;
         private SelectedSfObject selectedAccountOpportunity;
         /// <summary>
-        /// Prefills from the sender's address, querying leads, contacts, accounts, then
+        /// Prefills from the sender's SMTP address, querying leads, contacts, accounts, then
         /// opportunities, and stopping at the first non-empty result. Once a lead or contact
         /// matches, accounts and opportunities are never queried, so the right column stays empty
         /// until the user picks one.
@@ -32,7 +33,7 @@ namespace DorraRo
             // The paging counts are discarded; each query asks for page 0 of size 10 and only
             // element 0 is used.
             int totalItems, totalPages;
-            List<LeadRequest> leadRequest = WelnelorRequest.GetObjectList<LeadRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
+            List<LeadRequest> leadRequest = WelnelorRequest.GetObjectList<LeadRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalItems, out totalPages);
             if (leadRequest != null && leadRequest.Any())
             {
                 LeadContactName.Text = leadRequest[0]?.name ?? string.Empty;
@@ -43,7 +44,7 @@ namespace DorraRo
             else
             {
                 // Unlike the other three lookups, this one adds crmOnly=true.
-                List<ContactRequest> contactRequest = WelnelorRequest.GetObjectList<ContactRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&crmOnly=true", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
+                List<ContactRequest> contactRequest = WelnelorRequest.GetObjectList<ContactRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&crmOnly=true", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalItems, out totalPages);
                 if (contactRequest != null && contactRequest.Any())
                 {
                     LeadContactName.Text = contactRequest[0]?.name ?? string.Empty;
@@ -52,7 +53,7 @@ namespace DorraRo
                 }
                 else
                 {
-                    List<NewAccountObject> accountRequest = WelnelorRequest.GetObjectList<NewAccountObject>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/accounts?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
+                    List<NewAccountObject> accountRequest = WelnelorRequest.GetObjectList<NewAccountObject>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/accounts?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalItems, out totalPages);
                     if (accountRequest != null && accountRequest.Any())
                     {
                         AccOppName.Text = accountRequest[0]?.Name ?? string.Empty;
@@ -62,7 +63,7 @@ namespace DorraRo
                     }
                     else
                     {
-                        List<OpportunityRequest> opportunityRequest = WelnelorRequest.GetObjectList<OpportunityRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/opportunities?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + mi.SenderEmailAddress), out totalItems, out totalPages);
+                        List<OpportunityRequest> opportunityRequest = WelnelorRequest.GetObjectList<OpportunityRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/opportunities?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalItems, out totalPages);
                         if (opportunityRequest != null && opportunityRequest.Any())
                         {
                             AccOppName.Text = opportunityRequest[0]?.name ?? string.Empty;
@@ -85,8 +86,9 @@ namespace DorraRo
             sb.AppendFormat("Date Recieved: {0}" + Environment.NewLine, mainItem.ReceivedTime.ToString());
             // An Exchange sender (type "EX" in any case) has no SMTP address in
             // SenderEmailAddress, so the primary SMTP address is resolved through the Exchange
-            // user.
-            sb.AppendFormat("From: {0}" + Environment.NewLine, mainItem.SenderEmailType.ToLower() == "ex" ? mainItem.Sender.GetExchangeUser().PrimarySmtpAddress : mainItem.SenderEmailAddress);
+            // user; a distribution list or public folder has none and keeps SenderEmailAddress.
+            _senderAddress = mainItem.SenderEmailType.ToLower() == "ex" ? mainItem.Sender.GetExchangeUser()?.PrimarySmtpAddress ?? mainItem.SenderEmailAddress : mainItem.SenderEmailAddress;
+            sb.AppendFormat("From: {0}" + Environment.NewLine, _senderAddress);
             sb.AppendFormat("To: {0}" + Environment.NewLine, mainItem.To);
             sb.AppendFormat("Subject: {0}" + Environment.NewLine, mainItem.Subject);
             sb.Append(mainItem.Body);

@@ -65,18 +65,17 @@ namespace DorraRo.Controls
             NotificationsOff.IsChecked = !NotificationsOn.IsChecked;
         }
         /// <summary>
-        /// The click has already toggled On, so On takes Off's unchanged value. The pair therefore
-        /// swaps on every click and always stays opposite.
+        /// Like the other pairs, the clicked side ends checked and the other one unchecked.
         /// </summary>
         private void On_Click(object sender, RoutedEventArgs e)
         {
-            On.IsChecked = Off.IsChecked;
+            On.IsChecked = true;
             Off.IsChecked = !On.IsChecked;
         }
 
         private void Off_Click(object sender, RoutedEventArgs e)
         {
-            Off.IsChecked = On.IsChecked;
+            Off.IsChecked = true;
             On.IsChecked = !Off.IsChecked;
         }
         

@@ -79,8 +79,8 @@ namespace DorraRo.Controls
                 {
                     ItemsSource.ToList().ForEach(x =>
                     {
-                        // Every public string property is tried in reflection order. The first
-                        // case-insensitive match shows the item and ends its scan, and each
+                        // Every public string property but Body is tried in reflection order. The
+                        // first case-insensitive match shows the item and ends its scan, and each
                         // non-match hides it.
                         List<PropertyInfo> info = x.GetType().GetProperties().Where(y => y.PropertyType == typeof(string)).ToList();
 
@@ -88,10 +88,9 @@ namespace DorraRo.Controls
                         {
                             var propValue = prop.GetValue(x);
                             var propVisibility = x.GetType().GetProperty("Visibility");
-                            // This returns from the lambda only. It ends this item's scan with
-                            // whatever visibility the earlier properties left, and the next item
-                            // is still checked.
-                            if (propValue == null || prop.Name == "Body") return;
+                            // A null value or the Body is skipped, and the scan goes on with the
+                            // next property.
+                            if (propValue == null || prop.Name == "Body") continue;
 
                             // ToLower uses the current culture.
                             if ((propValue as string).ToLower().Contains(value.ToLower()))

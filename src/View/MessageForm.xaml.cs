@@ -139,10 +139,13 @@ namespace DorraRo.View
         }
         /// <summary>
         /// The result goes to HtmlBody, not back to the caller. If there is no body element, the
-        /// catch branch appends the footer to the raw HTML.
+        /// catch branch appends the footer to the raw HTML. Without a loaded email profile there
+        /// is no address, and HtmlBody stays as it is.
         /// </summary>
         public void AddAddressAndUnsubscribeLinkToEmailBody(string html, string unsubscribeLink)
         {
+            if (WelnelorConfig.EmailProfileModel == null)
+                return;
             var spamComplaint = string.Format(Constant.SPAM_COMPLAINT_PATTERN, WelnelorConfig.EmailProfileModel,
                 string.Format(Constant.UNSUBSCRIBE_LINK_PATTERN, unsubscribeLink, WelnelorConfig.EmailProfileModel.UnsubscribeText));
 
