@@ -764,8 +764,9 @@ namespace DorraRo
                     {
                         foreach (LeadRequest lead in leadList)
                         {
-                            if (!leadFullInfo.Contains(lead.name + "<" + lead.email + ">"))
-                                leadFullInfo.Add(lead.name + "<" + lead.email + ">");
+                            string entry = lead.name + "<" + lead.email + ">";
+                            if (!leadFullInfo.Contains(entry))
+                                leadFullInfo.Add(entry);
                         }
                     }
                 }
@@ -775,8 +776,9 @@ namespace DorraRo
                     {
                         foreach (ContactRequest lead in contactList)
                         {
-                            if (!leadFullInfo.Contains(lead.name + "<" + lead.email + ">"))
-                                leadFullInfo.Add(lead.name + "<" + lead.email + ">");
+                            string entry = lead.name + "<" + lead.email + ">";
+                            if (!leadFullInfo.Contains(entry))
+                                leadFullInfo.Add(entry);
                         }
                     }
                 }

@@ -336,11 +336,6 @@ namespace DorraRo.Forms
                 {
                     foreach (var openFileName in openFile.SafeFileNames)
                     {
-                        // Stops adding once the list passes 5.
-                        if (ExistingFiles.Count() > 5)
-                        {
-                            break;
-                        }
                             // Only the file name without its folder is kept.
                             ExistingFiles.Add(openFileName);
                             attachments.InnerHtml = string.Join(";", ExistingFiles.ToArray());

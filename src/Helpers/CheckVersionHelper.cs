@@ -48,8 +48,6 @@ namespace DorraRo.Helpers
                             await CheckVersion();
                         }
                     }
-
-                    key.Close();
                 }
             }
             catch (Exception ex)

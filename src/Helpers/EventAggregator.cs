@@ -70,18 +70,16 @@ namespace DorraRo.Helpers
         public void Publish<TMessageType>(TMessageType message)
         {
             var messageType = typeof(TMessageType);
-            bool subscribed;
+            IList listSubscriptions = null;
             lock (lockObj)
-                subscribed = subscriber.ContainsKey(messageType);
-            if (subscribed)
             {
-                IList listSubscriptions;
-                lock (lockObj)
-                {
-                    // Copies the list under the lock so handlers may subscribe or unsubscribe
-                    // while the loop runs.
+                // Copies the list under the lock so handlers may subscribe or unsubscribe
+                // while the loop runs.
+                if (subscriber.ContainsKey(messageType))
                     listSubscriptions = new List<Subscription<TMessageType>>(subscriber[messageType].Cast<Subscription<TMessageType>>());
-                }
+            }
+            if (listSubscriptions != null)
+            {
                 foreach (Subscription<TMessageType> subscription in listSubscriptions)
                 {
                     var action = subscription.CreatAction();
@@ -115,17 +113,12 @@ namespace DorraRo.Helpers
         public void UnSbscribe<TMessageType>(Subscription<TMessageType> subscription)
         {
             var messageType = typeof(TMessageType);
-            bool subscribed;
             lock (lockObj)
-                subscribed = subscriber.ContainsKey(messageType);
-            if (subscribed)
             {
-                lock (lockObj)
-                {
+                if (subscriber.ContainsKey(messageType))
                     subscriber[messageType].Remove(subscription);
-                }
-                subscription = null;
             }
+            subscription = null;
         }
 
     }
