@@ -149,6 +149,8 @@ namespace DorraRo
                     // full path and the value is the bare file name.
                     foreach (var filename in ofd.SafeFileNames)
                     {
+                        if (attachments.Count > 5) break;
+
                         // Duplicates are detected by file name only. A same-named file from
                         // another folder is skipped, and picking the same path again never reaches
                         // Add with an existing key.

@@ -336,6 +336,11 @@ namespace DorraRo.Forms
                 {
                     foreach (var openFileName in openFile.SafeFileNames)
                     {
+                        // Stops adding once the list passes 5.
+                        if (ExistingFiles.Count() > 5)
+                        {
+                            break;
+                        }
                             // Only the file name without its folder is kept.
                             ExistingFiles.Add(openFileName);
                             attachments.InnerHtml = string.Join(";", ExistingFiles.ToArray());
@@ -363,7 +368,7 @@ namespace DorraRo.Forms
         // The page's hidden value must parse as an int, or int.Parse throws.
         int indexPreview = int.Parse(webBrowser.Document.InvokeScript("getHid") as string);
         string listScroll = webBrowser.Document.GetElementById("tableEmails").InnerText;
-        // With repeated IndexNumbers, the first stored entry for that number is the one shown.
+        // Next stores one entry per IndexNumber, and that entry is the one shown.
         var item = EmailItemToBody.FirstOrDefault(x => x.Key.IndexNumber == indexPreview);
         if (!item.Equals(default(KeyValuePair<TableEmailItem, string>)))
         {

@@ -48,6 +48,8 @@ namespace DorraRo.Helpers
                             await CheckVersion();
                         }
                     }
+
+                    key.Close();
                 }
             }
             catch (Exception ex)

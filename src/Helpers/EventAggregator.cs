@@ -70,16 +70,18 @@ namespace DorraRo.Helpers
         public void Publish<TMessageType>(TMessageType message)
         {
             var messageType = typeof(TMessageType);
-            IList listSubscriptions = null;
+            bool subscribed;
             lock (lockObj)
+                subscribed = subscriber.ContainsKey(messageType);
+            if (subscribed)
             {
-                // Copies the list under the lock so handlers may subscribe or unsubscribe
-                // while the loop runs.
-                if (subscriber.ContainsKey(messageType))
+                IList listSubscriptions;
+                lock (lockObj)
+                {
+                    // Copies the list under the lock so handlers may subscribe or unsubscribe
+                    // while the loop runs.
                     listSubscriptions = new List<Subscription<TMessageType>>(subscriber[messageType].Cast<Subscription<TMessageType>>());
-            }
-            if (listSubscriptions != null)
-            {
+                }
                 foreach (Subscription<TMessageType> subscription in listSubscriptions)
                 {
                     var action = subscription.CreatAction();
@@ -113,12 +115,17 @@ namespace DorraRo.Helpers
         public void UnSbscribe<TMessageType>(Subscription<TMessageType> subscription)
         {
             var messageType = typeof(TMessageType);
+            bool subscribed;
             lock (lockObj)
+                subscribed = subscriber.ContainsKey(messageType);
+            if (subscribed)
             {
-                if (subscriber.ContainsKey(messageType))
+                lock (lockObj)
+                {
                     subscriber[messageType].Remove(subscription);
+                }
+                subscription = null;
             }
-            subscription = null;
         }
 
     }

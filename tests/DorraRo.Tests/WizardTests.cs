@@ -101,6 +101,10 @@ namespace DorraRo.Tests
             model.SearchQuery = "lead07";
             model.FillEmails();
             Assert.Equal("Lead 07", model.EmailList.Single().Name);
+            model.EmailType = EmailListEnum.Contacts;
+            model.SearchQuery = "dee";
+            model.FillEmails();
+            Assert.Equal("Dee Park", model.EmailList.Single().Name);
         }
 
         [Fact]
