@@ -29,7 +29,7 @@ namespace DorraRo
         /// Retry counter for GetTrackingToken. It is static, so all callers share it, and only a
         /// successful fetch resets it to 0.
         /// </summary>
-        static int maxTry = 0;
+        static int retryCount = 0;
         /// <summary>
         /// WebClient whose requests time out after a set number of milliseconds. The default is
         /// 30000 (30 s); callers pass 60000 where the response can be large.
@@ -143,10 +143,10 @@ namespace DorraRo
             string message = token + timestamp;
 
             byte[] keyBytes = Encoding.ASCII.GetBytes(key);
-            using (HMACSHA1 SHA1 = new HMACSHA1(keyBytes))
+            using (HMACSHA1 hmac = new HMACSHA1(keyBytes))
             {
                 byte[] messageBytes = Encoding.ASCII.GetBytes(message);
-                byte[] hashbytes = SHA1.ComputeHash(messageBytes);
+                byte[] hashbytes = hmac.ComputeHash(messageBytes);
                 // "x2" pads each byte to two lowercase hex digits, which keeps the output at a
                 // fixed length.
                 return hashbytes.Aggregate("", (s, e) => s + $"{e:x2}", s => s);
@@ -166,10 +166,10 @@ namespace DorraRo
             string message = key + timestamp;
 
             byte[] keyBytes = Encoding.ASCII.GetBytes(key);
-            using (HMACSHA1 SHA1 = new HMACSHA1(keyBytes))
+            using (HMACSHA1 hmac = new HMACSHA1(keyBytes))
             {
                 byte[] messageBytes = Encoding.ASCII.GetBytes(message);
-                byte[] hashbytes = SHA1.ComputeHash(messageBytes);
+                byte[] hashbytes = hmac.ComputeHash(messageBytes);
                 return hashbytes.Aggregate("", (s, e) => s + $"{e:x2}", s => s);
 
             }
@@ -467,17 +467,17 @@ namespace DorraRo
                         string result = client.DownloadString($"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/trackingcode?request_id=outlook_plugin");
 
                         // Resetting here gives the next caller a full set of retries.
-                        maxTry = 0;
+                        retryCount = 0;
                         return result;
 
                     }
                     catch (Exception exp)
                     {
                         // The counter is reset after the last failure, so the next call retries too.
-                        if (maxTry < 3)
+                        if (retryCount < 3)
                         {
-                            WelnelorUtils.LogWriter($"Trying to Get Tracking token in Attempt: {maxTry}", MessageSource.Detail, exp);
-                            maxTry++;
+                            WelnelorUtils.LogWriter($"Trying to Get Tracking token in Attempt: {retryCount}", MessageSource.Detail, exp);
+                            retryCount++;
                             // The retry is recursive and immediate, with no delay between
                             // attempts.
                             return GetTrackingToken();
@@ -485,7 +485,7 @@ namespace DorraRo
 
 
                         WelnelorUtils.LogWriter($"Failed to get Tracking Token 1", MessageSource.Detail, exp);
-                        maxTry = 0;
+                        retryCount = 0;
                     }
                 }
             }
@@ -511,8 +511,7 @@ namespace DorraRo
                 {
                     string url = $"{WelnelorConfig.ServiceUrl}/users/{WelnelorConfig.Userid}/emailtracking?request_id=outlook_plugin";
                     string allTrackingResponse = client.DownloadString(url);
-                    List < TrackingDetail > allTrackingResponseObject = JsonConvert.DeserializeObject<List<TrackingDetail>>(allTrackingResponse);
-                    return allTrackingResponseObject;
+                    return JsonConvert.DeserializeObject<List<TrackingDetail>>(allTrackingResponse);
                 }
                 catch (Exception exp)
                 {
@@ -597,9 +596,9 @@ namespace DorraRo
                 try
                 {
                     client.addDefaultHeaders();
-                    string sync = client.UploadString(new Uri(WelnelorConfig.ServiceUrl + "/users/" + WelnelorConfig.Userid + "/emailInfosV2?request_id=outlook_plugin"), "POST", $"{fullName}<{textEmail}>");
+                    string response = client.UploadString(new Uri(WelnelorConfig.ServiceUrl + "/users/" + WelnelorConfig.Userid + "/emailInfosV2?request_id=outlook_plugin"), "POST", $"{fullName}<{textEmail}>");
 
-                    return JsonConvert.DeserializeObject<List<EmailDetailInfo>>(sync);
+                    return JsonConvert.DeserializeObject<List<EmailDetailInfo>>(response);
 
                 }
                 catch (WebException exp)
@@ -653,11 +652,6 @@ namespace DorraRo
             {
 
 
-                Assembly assembly = Assembly.GetExecutingAssembly();
-                var version = assembly.GetName().Version.ToString();
-                string buildDate = version.Replace(".", string.Empty);
-
-
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Timeout = 60000;
                 request.ContentType = " application/json";
@@ -673,9 +667,7 @@ namespace DorraRo
                     itemCount = int.Parse(headers.GetValues("X-Total-Count")[0]);
                     totalPage = int.Parse(headers.GetValues("X-Total-Pages")[0]);
                     string result = streamReader.ReadToEnd();
-                    var responseObject = JsonConvert.DeserializeObject<List<TrackingDetail>>(result);
-
-                    return responseObject;
+                    return JsonConvert.DeserializeObject<List<TrackingDetail>>(result);
 
                 }
 
@@ -714,8 +706,7 @@ namespace DorraRo
                         // throws, and the general catch turns that into null.
                         string response = client.DownloadString(responseObject[0].links[0].href);
                         WelnelorUtils.LogWriter($"Found  {responseObject.Count} Contacts associated with Email : {email}", MessageSource.Contact, MessageType.Information);
-                        var deserializedObj = JsonConvert.DeserializeObject<DetailContact>(response);
-                        return deserializedObj;
+                        return JsonConvert.DeserializeObject<DetailContact>(response);
                     }
                     WelnelorUtils.LogWriter($"Found  {0} Contacts associated with Email : {email}", MessageSource.Contact, MessageType.Information);
                     return null;
@@ -755,8 +746,7 @@ namespace DorraRo
                     {
                         string response = client.DownloadString(responseObject[0].links[0].href);
                         WelnelorUtils.LogWriter($"Found  {responseObject.Count} Leads associated with Email : {email}", MessageSource.Lead, MessageType.Information);
-                        var deserializedObj = JsonConvert.DeserializeObject<LeadDetail>(response);
-                        return deserializedObj;
+                        return JsonConvert.DeserializeObject<LeadDetail>(response);
                     }
                     WelnelorUtils.LogWriter($"Found  {0} Leads associated with Email : {email}", MessageSource.Lead, MessageType.Information);
                     return null;
@@ -813,7 +803,7 @@ namespace DorraRo
 
 
 
-                // A missing token throws from line 681, before this point and outside the try.
+                // A missing token throws from addDefaultHeaders above, outside the try.
                 string json = JsonConvert.SerializeObject(newTask);
 
                 streamWriter.Write(json);
@@ -901,8 +891,7 @@ namespace DorraRo
 
                 try
                 {
-                    string result = client.DownloadString(url);
-                    return result;
+                    return client.DownloadString(url);
                 }
                 catch (WebException exp)
                 {
@@ -931,10 +920,7 @@ namespace DorraRo
 
                 try
                 {
-                    string result = client.DownloadString(url);
-
-
-                    return result;
+                    return client.DownloadString(url);
 
 
                 }
@@ -1054,9 +1040,7 @@ namespace DorraRo
                     itemCount = int.Parse(headers.GetValues("X-Total-Count")[0]);
                     totalPage = int.Parse(headers.GetValues("X-Total-Pages")[0]);
                     string result = streamReader.ReadToEnd();
-                    var responseObject = JsonConvert.DeserializeObject<List<T>>(result);
-
-                    return responseObject;
+                    return JsonConvert.DeserializeObject<List<T>>(result);
 
                 }
 
@@ -1079,11 +1063,6 @@ namespace DorraRo
             try
             {
 
-                Assembly assembly = Assembly.GetExecutingAssembly();
-                var version = assembly.GetName().Version.ToString();
-                string buildDate = version.Replace(".", string.Empty);
-
-
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                
                 request.ContentType = " application/json";
@@ -1093,11 +1072,8 @@ namespace DorraRo
                 var httpResponse = (HttpWebResponse)request.GetResponse();
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
-                    var headers = httpResponse.Headers;
                     string result = streamReader.ReadToEnd();
-                    var responseObject = JsonConvert.DeserializeObject<List<T>>(result);
-
-                    return responseObject;
+                    return JsonConvert.DeserializeObject<List<T>>(result);
                 }
 
             }
@@ -1127,11 +1103,8 @@ namespace DorraRo
                 var httpResponse = (HttpWebResponse)request.GetResponse();
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
-                    var headers = httpResponse.Headers;
                     string result = streamReader.ReadToEnd();
-                    var responseObject = JsonConvert.DeserializeObject<List<ViewRequest>>(result);
-
-                    return responseObject;
+                    return JsonConvert.DeserializeObject<List<ViewRequest>>(result);
                 }
 
             }
@@ -1276,9 +1249,7 @@ namespace DorraRo
 
                         var responseString = await response.Content.ReadAsStringAsync();
 
-                        var objContent = JsonConvert.DeserializeObject<DorraRo.Models.Attachment>(responseString);
-
-                        return objContent;
+                        return JsonConvert.DeserializeObject<DorraRo.Models.Attachment>(responseString);
                     }
                     catch (Exception exp) { throw exp; }
                 }
@@ -1298,14 +1269,11 @@ namespace DorraRo
                 response.EnsureSuccessStatusCode();
                 var responseContent = await response.Content.ReadAsByteArrayAsync();
 
-                string fileBase64Content = Convert.ToBase64String(responseContent);
-                FileModel objFile = new FileModel()
+                return new FileModel()
                 {
                     FileName = fileName,
-                    Base64Content = fileBase64Content
+                    Base64Content = Convert.ToBase64String(responseContent)
                 };
-
-                return objFile;
             }
         }
 
@@ -1315,38 +1283,38 @@ namespace DorraRo
             var version = Assembly.GetExecutingAssembly().GetName().Version.ToString().Replace(".", string.Empty);            
            
             webClient.Headers.Add($"X-Vxy-Key:{token}");
-            webClient.Headers.Add($"X-Vxy-Device:{"outlook"}");
+            webClient.Headers.Add("X-Vxy-Device:outlook");
             webClient.Headers.Add($"X-Vxy-Outlook-Plugin-Version:{version}");
-            webClient.Headers.Add($"X-Vxy-Outlook-Plugin-Build:{"20210323"}");
+            webClient.Headers.Add("X-Vxy-Outlook-Plugin-Build:20210323");
         }
 
         /// <summary>
         /// Same headers as the WebClient overload, for HttpWebRequest.
         /// </summary>
-        public static void addDefaultHeaders(this HttpWebRequest webClient)
+        public static void addDefaultHeaders(this HttpWebRequest request)
         {
             var token = GetHMACSHA1();
             var version = Assembly.GetExecutingAssembly().GetName().Version.ToString().Replace(".", string.Empty);
 
-            webClient.Headers.Add($"X-Vxy-Key:{token}");
-            webClient.Headers.Add($"X-Vxy-Device:{"outlook"}");
-            webClient.Headers.Add($"X-Vxy-Outlook-Plugin-Version:{version}");
-            webClient.Headers.Add($"X-Vxy-Outlook-Plugin-Build:{"20210323"}");
+            request.Headers.Add($"X-Vxy-Key:{token}");
+            request.Headers.Add("X-Vxy-Device:outlook");
+            request.Headers.Add($"X-Vxy-Outlook-Plugin-Version:{version}");
+            request.Headers.Add("X-Vxy-Outlook-Plugin-Build:20210323");
         }
 
         /// <summary>
         /// Adds the headers to DefaultRequestHeaders, so they apply to every request this
         /// HttpClient sends. The token stays fixed at the hour in which this was called.
         /// </summary>
-        public static void addDefaultHeaders(this HttpClient webClient)
+        public static void addDefaultHeaders(this HttpClient httpClient)
         {
             var token = GetHMACSHA1();
             var version = Assembly.GetExecutingAssembly().GetName().Version.ToString().Replace(".", string.Empty);
 
-            webClient.DefaultRequestHeaders.Add($"X-Vxy-Key", token);
-            webClient.DefaultRequestHeaders.Add($"X-Vxy-Device", "outlook");
-            webClient.DefaultRequestHeaders.Add($"X-Vxy-Outlook-Plugin-Version", version);
-            webClient.DefaultRequestHeaders.Add($"X-Vxy-Outlook-Plugin-Build", "20210323");
+            httpClient.DefaultRequestHeaders.Add("X-Vxy-Key", token);
+            httpClient.DefaultRequestHeaders.Add("X-Vxy-Device", "outlook");
+            httpClient.DefaultRequestHeaders.Add("X-Vxy-Outlook-Plugin-Version", version);
+            httpClient.DefaultRequestHeaders.Add("X-Vxy-Outlook-Plugin-Build", "20210323");
         }
     }
 

@@ -18,7 +18,7 @@ namespace DorraRo.WelnelorCore.Web.Implementations.Hashing
         public string Compute()
         {
             using (HMACSHA1 hmacsha1 = new HMACSHA1(Encoding.ASCII.GetBytes("HMAC_KEY_PLACEHOLDER")))
-                return ((IEnumerable<byte>)hmacsha1.ComputeHash(Encoding.ASCII.GetBytes(WelnelorConfig.Token + DateTime.Now.ToUniversalTime().ToString("yyyyMMddHH")))).Aggregate<byte, StringBuilder, string>(new StringBuilder(), (Func<StringBuilder, byte, StringBuilder>)((s, e) => s.Append(string.Format("{0:x2}", (object)e))), (Func<StringBuilder, string>)(s => s.ToString()));
+                return hmacsha1.ComputeHash(Encoding.ASCII.GetBytes(WelnelorConfig.Token + DateTime.Now.ToUniversalTime().ToString("yyyyMMddHH"))).Aggregate(new StringBuilder(), (s, e) => s.Append(string.Format("{0:x2}", e)), s => s.ToString());
         }
     }
 }

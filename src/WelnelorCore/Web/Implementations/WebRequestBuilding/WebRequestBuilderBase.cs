@@ -122,7 +122,7 @@ namespace DorraRo.WelnelorCore.Web.Implementations.WebRequestBuilding
 			// This Add overload takes one "name:value" string rather than a separate name and
 			// value.
 			_headers.Add($"X-Vxy-Outlook-Plugin-Version:{assemblyVersion}");
-			_headers.Add($"X-Vxy-Outlook-Plugin-Build:{"20210323"}");			
+			_headers.Add("X-Vxy-Outlook-Plugin-Build:20210323");			
 		}
 
 		async Task<IWebResponse<T>> IWebRequestBuilder<T>.PleaseBuildIt(string url, IDataContext dataContext)

@@ -819,8 +819,8 @@ namespace DorraRo.WelnelorCore.Web.Implementations.WelnelorAPI
 			{
 				// GetValues returns null when the header is absent. The length check also covers
 				// an empty value array, so both cases yield an empty string.
-				var subStatus = ex.Response.Headers?.GetValues("ErrorMessage");
-				return subStatus == null || subStatus.Length == 0 ? string.Empty : subStatus[0];
+				var errorMessages = ex.Response.Headers?.GetValues("ErrorMessage");
+				return errorMessages == null || errorMessages.Length == 0 ? string.Empty : errorMessages[0];
 			}
 			catch (Exception)
 			{
