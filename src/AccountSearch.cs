@@ -404,10 +404,10 @@ namespace DorraRo
                 }
 
 
-                int itemCount = 0;
+                int linkCount = 0;
                 for (int i = countFrom; i <= countTo; i++)
                 {
-                    if (itemCount == 10)
+                    if (linkCount == 10)
                     {
                         break;
                     }
@@ -417,7 +417,7 @@ namespace DorraRo
                     else
                         paging.AppendFormat(Resources.Paging, i, i);
 
-                    itemCount++;
+                    linkCount++;
                 }
 
                 // Next is disabled on the last page and when there are no pages.
@@ -569,10 +569,10 @@ namespace DorraRo
                 }
 
 
-                int itemCount = 0;
+                int linkCount = 0;
                 for (int i = countFrom; i <= countTo; i++)
                 {
-                    if (itemCount == 10)
+                    if (linkCount == 10)
                     {
                         break;
                     }
@@ -582,7 +582,7 @@ namespace DorraRo
                     else
                         paging.AppendFormat(Resources.Paging, i, i);
 
-                    itemCount++;
+                    linkCount++;
                 }
 
                 if (currentPage == totalPage || totalPage == 0)
@@ -607,8 +607,7 @@ namespace DorraRo
         {
             // Throws a FormatException on a non-numeric value. Any integer is accepted without a
             // range check.
-            int pageCount = int.Parse(pageNumber);
-            currentPage = pageCount;
+            currentPage = int.Parse(pageNumber);
 
             /// Get all account
             GetAllAccounts();
@@ -710,8 +709,6 @@ namespace DorraRo
                     webBrowser1.Document.GetElementById("accountName").Focus();
 
                 pictureBox1.Visible = false;
-                string text = string.Format(tableValue, sb.ToString());
-                
             }
         }
 
@@ -728,8 +725,8 @@ namespace DorraRo
             {
                 // Calling this again with the same pair removes the entry, so each checkbox click
                 // toggles its selection.
-                string niddle = leadFullInfo.Where(x => x == data).FirstOrDefault();
-                if (string.IsNullOrEmpty(niddle))
+                string existing = leadFullInfo.Where(x => x == data).FirstOrDefault();
+                if (string.IsNullOrEmpty(existing))
                 {
                     /// Lead not found , Add to collection
                     leadFullInfo.Add(data);
@@ -774,9 +771,9 @@ namespace DorraRo
                 {
                     if (contactList != null)
                     {
-                        foreach (ContactRequest lead in contactList)
+                        foreach (ContactRequest contact in contactList)
                         {
-                            string entry = lead.name + "<" + lead.email + ">";
+                            string entry = contact.name + "<" + contact.email + ">";
                             if (!leadFullInfo.Contains(entry))
                                 leadFullInfo.Add(entry);
                         }

@@ -127,33 +127,33 @@ namespace DorraRo
             {
                 counter++;
 
-                StringBuilder lastSntSb = new StringBuilder();
-                StringBuilder lastRecepientSb = new StringBuilder();
-                lastRecepientSb.Append(System.Net.WebUtility.HtmlEncode(item.Subject));
-                lastRecepientSb.Append("<br/>");
+                StringBuilder rowSb = new StringBuilder();
+                StringBuilder subjectAndRecipientsSb = new StringBuilder();
+                subjectAndRecipientsSb.Append(System.Net.WebUtility.HtmlEncode(item.Subject));
+                subjectAndRecipientsSb.Append("<br/>");
                 if (!string.IsNullOrEmpty(item.Recipients))
                 {
-                    lastRecepientSb.Append(System.Net.WebUtility.HtmlEncode(item.Recipients));
+                    subjectAndRecipientsSb.Append(System.Net.WebUtility.HtmlEncode(item.Recipients));
                 }
 
-                lastSntSb.AppendFormat(
+                rowSb.AppendFormat(
                     "<tr><td>{0}</td><td>{1} <br/> <br/>",
                     WelnelorUtils.UnixTimeStampToDateTime(item.SentDate),
-                    lastRecepientSb.ToString());
+                    subjectAndRecipientsSb.ToString());
 
-                lastSntSb.Append(string.Format(Resources.TotalViews, item.Counter).Replace("demo", string.Format("moreData{0}", count)));
+                rowSb.Append(string.Format(Resources.TotalViews, item.Counter).Replace("demo", string.Format("moreData{0}", count)));
 
                 if (!string.IsNullOrEmpty(item.ClientExtId))
                 {
-                    lastSntSb.Append(string.Format(Resources.ViewEmail, item.ClientExtId, item.Code, counter));
-                    lastSntSb.Append(string.Format(Resources.ViewEmailSpinner, counter));
+                    rowSb.Append(string.Format(Resources.ViewEmail, item.ClientExtId, item.Code, counter));
+                    rowSb.Append(string.Format(Resources.ViewEmailSpinner, counter));
                 }
                 else
                 {
-                    lastSntSb.Append(Resources.DisableEmail);
+                    rowSb.Append(Resources.DisableEmail);
                 }
 
-                lastSntSb.Append(string.Format(Resources.DeleteWithIcon, item.Code));
+                rowSb.Append(string.Format(Resources.DeleteWithIcon, item.Code));
 
                 if (item.Log != null)
                 {
@@ -161,27 +161,27 @@ namespace DorraRo
                     sbInner.AppendFormat(Resources.SubTable.Replace("demo", string.Format("moreData{0}", count)));
                     foreach (Log log in item.Log)
                     {
-                        StringBuilder stbsd = new StringBuilder();
+                        StringBuilder location = new StringBuilder();
                         if (!string.IsNullOrEmpty(log.State))
-                            stbsd.Append(log.State).Append(" ,");
+                            location.Append(log.State).Append(" ,");
                         if (!string.IsNullOrEmpty(log.City))
-                            stbsd.Append(log.City);
+                            location.Append(log.City);
 
                         string inner = string.Format(
                             "<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td></tr>",
                             WelnelorUtils.UnixTimeStampToDateTime(log.Date),
                             System.Net.WebUtility.HtmlEncode(log.Type + "(" + log.Device + ")"),
-                            System.Net.WebUtility.HtmlEncode(stbsd.ToString()),
+                            System.Net.WebUtility.HtmlEncode(location.ToString()),
                             System.Net.WebUtility.HtmlEncode(log.ISP));
                         sbInner.Append(inner);
                     }
 
                     sbInner.Append("</tdbody></table></div></div></div>");
-                    lastSntSb.Append(sbInner);
+                    rowSb.Append(sbInner);
                 }
 
-                lastSntSb.Append("</td></tr>");
-                sb.Append(lastSntSb);
+                rowSb.Append("</td></tr>");
+                sb.Append(rowSb);
                 count++;
             }
 
@@ -235,8 +235,7 @@ namespace DorraRo
 
             string pageInfo = string.Format("Page {0} of {1}", this.currentPage, this.totalPage);
 
-            string finalsb = html.Substring(0, pos) + sb.ToString() + html.Substring(pos + "<tbody>".Length).Replace("#Page", paging.ToString()).Replace("#message", pageInfo);
-            this.finalString = finalsb;
+            this.finalString = html.Substring(0, pos) + sb.ToString() + html.Substring(pos + "<tbody>".Length).Replace("#Page", paging.ToString()).Replace("#message", pageInfo);
         }
 
         private void ProcessWB(string data)
@@ -278,8 +277,7 @@ namespace DorraRo
 
         public void PageLocation(string pageNumber)
         {
-            int pageParse = int.Parse(pageNumber);
-            this.currentPage = pageParse;
+            this.currentPage = int.Parse(pageNumber);
             this.PerformOperation();
         }
 
@@ -353,8 +351,8 @@ namespace DorraRo
 
                         try
                         {
-                            var vv = item.PropertyAccessor.GetProperty("http://schemas.microsoft.com/mapi/string/{00020386-0000-0000-C000-000000000046}/X-Test");
-                            if ((string)vv == code)
+                            var trackingCode = item.PropertyAccessor.GetProperty("http://schemas.microsoft.com/mapi/string/{00020386-0000-0000-C000-000000000046}/X-Test");
+                            if ((string)trackingCode == code)
                             {
                                 isFound = true;
                                 loopstate.Stop();
@@ -571,8 +569,8 @@ namespace DorraRo
                                 this.webBrowser1.Document.InvokeScript("addClassToCicle", new object[] { string.Format("p{0}", percentage) });
 
 
-                                HtmlElement pagess = this.webBrowser1.Document.GetElementById("pageStatus");
-                                pagess.InnerHtml = string.Format("Exported {0} pages of {1}", curPage, totlPageExp);
+                                HtmlElement pageStatus = this.webBrowser1.Document.GetElementById("pageStatus");
+                                pageStatus.InnerHtml = string.Format("Exported {0} pages of {1}", curPage, totlPageExp);
                                 if (percentage == 100)
                                     this.webBrowser1.Document.GetElementById("download").Style = "display: inline-block;";
                             }));

@@ -384,16 +384,16 @@ namespace DorraRo
                 var result = search.ShowDialog();
                 if (result == System.Windows.Forms.DialogResult.OK)
                 {
-                    foreach (var index in search.leadFullInfo)
+                    foreach (var entry in search.leadFullInfo)
                     {
                         // Contains is a substring test, so a picked entry that already appears
                         // inside the text, even as part of a longer entry, is not added again.
-                        if (!this.textboxEmails.Text.Contains(index))
+                        if (!this.textboxEmails.Text.Contains(entry))
                         {
                             if (string.IsNullOrEmpty(textboxEmails.Text))
-                                this.textboxEmails.Text = index;
+                                this.textboxEmails.Text = entry;
                             else
-                                this.textboxEmails.Text = this.textboxEmails.Text + Environment.NewLine + index;
+                                this.textboxEmails.Text = this.textboxEmails.Text + Environment.NewLine + entry;
                         }
                     }
                 }
@@ -407,14 +407,14 @@ namespace DorraRo
                 var result = search.ShowDialog();
                 if (result == System.Windows.Forms.DialogResult.OK)
                 {
-                    foreach (var index in search.leadFullInfo)
+                    foreach (var entry in search.leadFullInfo)
                     {
-                        if (!this.textboxEmails.Text.Contains(index))
+                        if (!this.textboxEmails.Text.Contains(entry))
                         {
                             if (string.IsNullOrEmpty(textboxEmails.Text))
-                                this.textboxEmails.Text = index;
+                                this.textboxEmails.Text = entry;
                             else
-                                this.textboxEmails.Text = this.textboxEmails.Text + Environment.NewLine + index;
+                                this.textboxEmails.Text = this.textboxEmails.Text + Environment.NewLine + entry;
                         }
                     }
                 }

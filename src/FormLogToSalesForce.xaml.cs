@@ -32,8 +32,8 @@ namespace DorraRo
 
             // The paging counts are discarded; each query asks for page 0 of size 10 and only
             // element 0 is used.
-            int totalItems, totalPages;
-            List<LeadRequest> leadRequest = WelnelorRequest.GetObjectList<LeadRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalItems, out totalPages);
+            int totalPages, itemCount;
+            List<LeadRequest> leadRequest = WelnelorRequest.GetObjectList<LeadRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/leads?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalPages, out itemCount);
             if (leadRequest != null && leadRequest.Any())
             {
                 LeadContactName.Text = leadRequest[0]?.name ?? string.Empty;
@@ -44,7 +44,7 @@ namespace DorraRo
             else
             {
                 // Unlike the other three lookups, this one adds crmOnly=true.
-                List<ContactRequest> contactRequest = WelnelorRequest.GetObjectList<ContactRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&crmOnly=true", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalItems, out totalPages);
+                List<ContactRequest> contactRequest = WelnelorRequest.GetObjectList<ContactRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/contacts?size={1}&page={2}{3}&request_id=outlook_plugin&crmOnly=true", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalPages, out itemCount);
                 if (contactRequest != null && contactRequest.Any())
                 {
                     LeadContactName.Text = contactRequest[0]?.name ?? string.Empty;
@@ -53,7 +53,7 @@ namespace DorraRo
                 }
                 else
                 {
-                    List<NewAccountObject> accountRequest = WelnelorRequest.GetObjectList<NewAccountObject>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/accounts?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalItems, out totalPages);
+                    List<NewAccountObject> accountRequest = WelnelorRequest.GetObjectList<NewAccountObject>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/accounts?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalPages, out itemCount);
                     if (accountRequest != null && accountRequest.Any())
                     {
                         AccOppName.Text = accountRequest[0]?.Name ?? string.Empty;
@@ -63,7 +63,7 @@ namespace DorraRo
                     }
                     else
                     {
-                        List<OpportunityRequest> opportunityRequest = WelnelorRequest.GetObjectList<OpportunityRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/opportunities?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalItems, out totalPages);
+                        List<OpportunityRequest> opportunityRequest = WelnelorRequest.GetObjectList<OpportunityRequest>(string.Format(WelnelorConfig.ServiceUrl + "/users/{0}/opportunities?size={1}&page={2}{3}&request_id=outlook_plugin", WelnelorConfig.Userid, 10, 0, "&q=" + Uri.EscapeDataString(_senderAddress)), out totalPages, out itemCount);
                         if (opportunityRequest != null && opportunityRequest.Any())
                         {
                             AccOppName.Text = opportunityRequest[0]?.name ?? string.Empty;
@@ -79,19 +79,19 @@ namespace DorraRo
         /// Builds the task subject as "Email: " plus the mail subject, and a description of header
         /// lines followed by the body.
         /// </summary>
-        private void SetRequestData(MailItem mainItem)
+        private void SetRequestData(MailItem mailItem)
         {
-            _subject = "Email: " + mainItem.Subject;
+            _subject = "Email: " + mailItem.Subject;
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("Date Recieved: {0}" + Environment.NewLine, mainItem.ReceivedTime.ToString());
+            sb.AppendFormat("Date Recieved: {0}" + Environment.NewLine, mailItem.ReceivedTime.ToString());
             // An Exchange sender (type "EX" in any case) has no SMTP address in
             // SenderEmailAddress, so the primary SMTP address is resolved through the Exchange
             // user; a distribution list or public folder has none and keeps SenderEmailAddress.
-            _senderAddress = mainItem.SenderEmailType.ToLower() == "ex" ? mainItem.Sender.GetExchangeUser()?.PrimarySmtpAddress ?? mainItem.SenderEmailAddress : mainItem.SenderEmailAddress;
+            _senderAddress = mailItem.SenderEmailType.ToLower() == "ex" ? mailItem.Sender.GetExchangeUser()?.PrimarySmtpAddress ?? mailItem.SenderEmailAddress : mailItem.SenderEmailAddress;
             sb.AppendFormat("From: {0}" + Environment.NewLine, _senderAddress);
-            sb.AppendFormat("To: {0}" + Environment.NewLine, mainItem.To);
-            sb.AppendFormat("Subject: {0}" + Environment.NewLine, mainItem.Subject);
-            sb.Append(mainItem.Body);
+            sb.AppendFormat("To: {0}" + Environment.NewLine, mailItem.To);
+            sb.AppendFormat("Subject: {0}" + Environment.NewLine, mailItem.Subject);
+            sb.Append(mailItem.Body);
             _description = sb.ToString();
             WelnelorUtils.LogWriter("Open window Log to Salesforce: ", MessageSource.LogToSalesforce, MessageType.Information, string.Empty);
         }

@@ -151,8 +151,8 @@ namespace DorraRo
                 }
                 else
                 {
-                    bool flag = WelnelorRequest.GenerateNewCode(username);
-                    if (flag)
+                    bool isCodeSent = WelnelorRequest.GenerateNewCode(username);
+                    if (isCodeSent)
                     {
                         // The VerifyCode page shows this name and sends it with the code.
                         WelnelorConfig.UserName = username;

@@ -322,8 +322,8 @@ namespace DorraRo.Forms
             openFile.Multiselect = true;
             DialogResult openFileResult = openFile.ShowDialog();
             HtmlElement attachments = webBrowser.Document.GetElementById("attachments");
-            string innerHtml = attachments.InnerText;
-            List<string> ExistingFiles = innerHtml == null ? new List<string>() : innerHtml.Split(';').ToList();
+            string attachmentsText = attachments.InnerText;
+            List<string> ExistingFiles = attachmentsText == null ? new List<string>() : attachmentsText.Split(';').ToList();
             if (openFileResult == DialogResult.OK)
             {
                 // Rejects the pick when the names already listed and the ones chosen come to more
@@ -408,8 +408,6 @@ namespace DorraRo.Forms
             WelnelorUtils.LogWriter("Unable to load Template due to internet limited connection", MessageSource.BulkEmail, MessageType.Information);
         }
 
-        #region New code
-
         NameSpace nameSpace = WelnelorConfig.OutlookApps.GetNamespace("MAPI");
         Accounts accounts = WelnelorConfig.OutlookApps.Session.Accounts;
 
@@ -441,21 +439,20 @@ namespace DorraRo.Forms
         }
 
         HtmlElement head = webBrowser.Document.GetElementsByTagName("head")[0];
-        HtmlElement prettyCode = webBrowser.Document.CreateElement("script");
-        MSHTML.IHTMLScriptElement prettyCodeScript = (MSHTML.IHTMLScriptElement)prettyCode.DomElement;
+        HtmlElement editorScript = webBrowser.Document.CreateElement("script");
+        MSHTML.IHTMLScriptElement editorScriptElement = (MSHTML.IHTMLScriptElement)editorScript.DomElement;
         // The editor script loads from the TinyMCE cloud, so the rich body editor needs network
         // access.
-        prettyCodeScript.src = "https://cloud.tinymce.com/stable/tinymce.min.js";
-        head.AppendChild(prettyCode);
+        editorScriptElement.src = "https://cloud.tinymce.com/stable/tinymce.min.js";
+        head.AppendChild(editorScript);
 
-        HtmlElement prettyCodeHook = webBrowser.Document.CreateElement("script");
-        MSHTML.IHTMLScriptElement prettyCodeScriptHook = (MSHTML.IHTMLScriptElement)prettyCodeHook.DomElement;
+        HtmlElement editorInit = webBrowser.Document.CreateElement("script");
+        MSHTML.IHTMLScriptElement editorInitElement = (MSHTML.IHTMLScriptElement)editorInit.DomElement;
         // Attaches the editor to the #textBody element.
-        prettyCodeScriptHook.text = "tinymce.init({\r\n            selector: '#textBody'\r\n            });";
-        head.AppendChild(prettyCodeHook);
+        editorInitElement.text = "tinymce.init({\r\n            selector: '#textBody'\r\n            });";
+        head.AppendChild(editorInit);
 
         webBrowser.Document.InvokeScript("tinymce.init");
-        #endregion
     }
     #endregion
 

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DorraRo.Helpers;
 using DorraRo.Models;
-using O365 = Microsoft.Office.Interop.Outlook;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace DorraRo.Forms
 {
@@ -20,7 +20,7 @@ namespace DorraRo.Forms
 
         DateTime today;
         DateTime sendingTime;
-        O365.MailItem mailItem;
+        Outlook.MailItem mailItem;
 
         /// <summary>
         /// Defaults the send time to one hour from now, so the label shows a valid time before the
@@ -40,7 +40,7 @@ namespace DorraRo.Forms
         /// This must be called before Schedule Send is clicked, because the send handler reads
         /// mailItem without a null check.
         /// </summary>
-        public void UseMailItem(O365.MailItem item)
+        public void UseMailItem(Outlook.MailItem item)
         {
             mailItem = item;
         }
@@ -85,7 +85,7 @@ namespace DorraRo.Forms
             List<string> failedAttachments = new List<string>();
             // Every attachment must expose both MAPI string properties. If any one fails, the
             // whole send is blocked and its FileName is listed.
-            foreach (O365.Attachment a in mailItem.Attachments)
+            foreach (Outlook.Attachment a in mailItem.Attachments)
             {
                 try
                 {
@@ -195,12 +195,10 @@ namespace DorraRo.Forms
         /// </summary>
         private long GetTime(DateTime time)
         {
-            long retval = 0;
-            var st = new DateTime(1970, 1, 1);
+            var epoch = new DateTime(1970, 1, 1);
             // Adding 0.5 rounds to the nearest millisecond instead of truncating. The epoch's
             // Unspecified kind is ignored by the subtraction.
-            retval = (long)((time.ToUniversalTime() - st).TotalMilliseconds + 0.5);
-            return retval;
+            return (long)((time.ToUniversalTime() - epoch).TotalMilliseconds + 0.5);
         }
 
         #region Init
