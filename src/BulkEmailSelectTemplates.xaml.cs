@@ -117,8 +117,8 @@ namespace DorraRo
             var template = BulkEmailOperations.SelectedTemplate;
             foreach (var attachment in template.Attachments)
             {
-                var worker = AddinModule.CurrentInstance.FileDownloadAsync(attachment);
-                while (!worker.IsCompleted)
+                var download = AddinModule.CurrentInstance.FileDownloadAsync(attachment);
+                while (!download.IsCompleted)
                 {
                     await Task.Delay(1000);
                 }
@@ -126,8 +126,8 @@ namespace DorraRo
                 // A newer template's own call has cleared the list and shows its files.
                 if (template != BulkEmailOperations.SelectedTemplate)
                     return;
-                if (worker.Status == TaskStatus.RanToCompletion)
-                    this.TrackAttachmentsControl.AttachFile(worker.Result);
+                if (download.Status == TaskStatus.RanToCompletion)
+                    this.TrackAttachmentsControl.AttachFile(download.Result);
                 this.TrackAttachmentsControl.UpdateControl();
             }
 
@@ -490,8 +490,7 @@ namespace DorraRo
             // previous one.
             if (e.AddedItems.Count > 0 && e.AddedItems[0] != null)
             {
-                var signature = (Signature)e.AddedItems[0];
-                BulkEmailInfo.EmailSingature = signature;
+                BulkEmailInfo.EmailSingature = (Signature)e.AddedItems[0];
             }
         }
         #endregion

@@ -62,8 +62,7 @@ namespace DorraRo
             // Country and its comma are dropped when empty, so "1 Main St", "Springfield", "IL",
             // no country, "62701" gives "1 Main St, Springfield, IL, 62701". Other empty parts
             // still leave their commas.
-            var physicalAddress = Street + ", " + City + ", " + State + ", " + (string.IsNullOrEmpty(Country) ? "" : Country + ", ") + PostalCode;
-            return physicalAddress;
+            return Street + ", " + City + ", " + State + ", " + (string.IsNullOrEmpty(Country) ? "" : Country + ", ") + PostalCode;
         }
     }
 }

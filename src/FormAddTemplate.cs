@@ -17,33 +17,33 @@ namespace DorraRo
         public bool IsEdit { get; set; }
         public Template Temp { get; set; }
         public bool IsDelete { get; set; } = false;
-        PageViewModel pVm = null;
+        PageViewModel viewModel = null;
 
-        public FormAddTemplate(Template temInfo, bool isEdit = true)
+        public FormAddTemplate(Template template, bool isEdit = true)
         {
             InitializeComponent();
-            pVm = new PageViewModel();
-            this.DataContext = pVm;
+            viewModel = new PageViewModel();
+            this.DataContext = viewModel;
             IsEdit = isEdit;
-            this.Temp = temInfo;
+            this.Temp = template;
 
             // Four modes: editing a stored template (Id > 0) allows Update and Delete; IsEdit with
             // Id 0 only views; a non-edit call with a template prefills a new one; otherwise the
             // form opens blank.
-            if (IsEdit && temInfo.Id > 0)
+            if (IsEdit && template.Id > 0)
             {
                 this.Title = "Edit Email Template";
                 fillText();
                 ButtonSave.Content = "Update";
                 ButtonDelete.Visibility = Visibility.Visible;
             }
-            else if (IsEdit && temInfo.Id == 0)
+            else if (IsEdit && template.Id == 0)
             {
                 this.Title = "View Welnelor Email Template";
                 fillText();
                 ButtonCancel.Content = "Cancel";
             }
-            else if (temInfo != null && temInfo.Id == 0)
+            else if (template != null && template.Id == 0)
             {
                 fillText();
                 this.Title = "Add Email Template";
@@ -58,7 +58,7 @@ namespace DorraRo
         {
             // Newlines become <br/>, as in the bulk email form, before the text reaches the bound
             // editor.
-            pVm.Text = Temp.Body.Replace(Environment.NewLine, "<br/>");
+            viewModel.Text = Temp.Body.Replace(Environment.NewLine, "<br/>");
             TextBoxSubject.Text = Temp.Subject;
             TextBoxTemplateName.Text = Temp.Name;
 
@@ -106,7 +106,7 @@ namespace DorraRo
             try
             {
                 ChangeButtonsState(false);
-                var bodyContent = pVm.Text;
+                var bodyContent = viewModel.Text;
 
                 if (string.IsNullOrEmpty(TextBoxTemplateName.Text))
                 {

@@ -148,9 +148,7 @@ namespace DorraRo
 
                 var requestString = requestData.Aggregate((a, b) => a + b);
 
-                var emailByCompanyList = await UnsubscribeHelper.GetEmailInfo(requestString, companyNamesList);
-
-                return emailByCompanyList;
+                return await UnsubscribeHelper.GetEmailInfo(requestString, companyNamesList);
             }
             catch (Exception ex)
             {

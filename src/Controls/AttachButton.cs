@@ -54,35 +54,35 @@ namespace DorraRo.Controls
             base.OnPaint(e);
             var g = e.Graphics;
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-            var borderBrush = new SolidBrush(_isHovering ? _onHoverBorderColor : _borderColor);
+            var brush = new SolidBrush(_isHovering ? _onHoverBorderColor : _borderColor);
             var img = Resources.attach;
 
             // Draws two end circles of diameter Height plus a rectangle between their centres. For
             // example, 150 x 40 gives circles at x 0 and 110 and a rectangle from x 20 that is 110
             // wide. A Width below Height gives the rectangle a negative width.
-            g.FillEllipse(borderBrush, 0, 0, this.Height, this.Height);
-            g.FillEllipse(borderBrush, this.Width - this.Height, 0, this.Height, this.Height);
-            g.FillRectangle(borderBrush, this.Height / 2, 0, this.Width - this.Height, this.Height);
+            g.FillEllipse(brush, 0, 0, this.Height, this.Height);
+            g.FillEllipse(brush, this.Width - this.Height, 0, this.Height, this.Height);
+            g.FillRectangle(brush, this.Height / 2, 0, this.Width - this.Height, this.Height);
 
-            borderBrush.Dispose();
-            borderBrush = new SolidBrush(_isHovering ? _onHoverButtonColor : _buttonColor);
+            brush.Dispose();
+            brush = new SolidBrush(_isHovering ? _onHoverButtonColor : _buttonColor);
 
             // Draws the same shape inset by 3. For 150 x 40 that gives circles 34 across at x 3
             // and 113, and a rectangle from x 23 that is 104 wide.
-            g.FillEllipse(borderBrush, _borderThicknessByTwo, _borderThicknessByTwo, this.Height - _borderThickness, this.Height - _borderThickness);
-            g.FillEllipse(borderBrush, this.Width - this.Height + _borderThicknessByTwo, _borderThicknessByTwo, this.Height - _borderThickness, this.Height - _borderThickness);
-            g.FillRectangle(borderBrush, (this.Height / 2) + _borderThicknessByTwo, _borderThicknessByTwo, this.Width - this.Height - _borderThickness, this.Height - _borderThickness);
+            g.FillEllipse(brush, _borderThicknessByTwo, _borderThicknessByTwo, this.Height - _borderThickness, this.Height - _borderThickness);
+            g.FillEllipse(brush, this.Width - this.Height + _borderThicknessByTwo, _borderThicknessByTwo, this.Height - _borderThickness, this.Height - _borderThickness);
+            g.FillRectangle(brush, (this.Height / 2) + _borderThicknessByTwo, _borderThicknessByTwo, this.Width - this.Height - _borderThickness, this.Height - _borderThickness);
 
             g.DrawImage(img, 10, 2, 35, 35);
             img.Dispose();
-            borderBrush.Dispose();
-            borderBrush = new SolidBrush(_isHovering ? _onHoverTextColor : _textColor);
+            brush.Dispose();
+            brush = new SolidBrush(_isHovering ? _onHoverTextColor : _textColor);
             var strSize = g.MeasureString(this.Text, this.Font);
             // Adding 35 shifts the text 17.5 px right, which centres it in the area beside the 35
             // px icon.
-            g.DrawString(this.Text, this.Font, borderBrush, (this.Width - strSize.Width + 35) / 2,
+            g.DrawString(this.Text, this.Font, brush, (this.Width - strSize.Width + 35) / 2,
                 (this.Height - strSize.Height) / 2);
-            borderBrush.Dispose();
+            brush.Dispose();
         }
 
         public Color BorderColor { get => _borderColor; set { _borderColor = value; this.Invalidate(); } }

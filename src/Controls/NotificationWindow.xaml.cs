@@ -39,11 +39,11 @@ namespace DorraRo.Controls
             Left = SystemParameters.PrimaryScreenWidth - ActualWidth - 30;
         }
 
-        public void SetParameter(string subject, string recipients, string location, string data)
+        public void SetParameter(string subject, string recipients, string location, string date)
         {
             subjectEmail.Text = "Email: " + subject;
             objectEmail.Text = $"{recipients} viewed your email";
-            dataEmail.Text = $"{location}({data})";
+            dataEmail.Text = $"{location}({date})";
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)

@@ -8,22 +8,22 @@ namespace DorraRo.Helpers
     /// <summary>
     /// Holds the handler only weakly, so a subscriber can still be collected while subscribed.
     /// </summary>
-    public class Subscription<Tmessage> : IDisposable
+    public class Subscription<TMessage> : IDisposable
     {
         public readonly System.Reflection.MethodInfo MethodInfo;
         private readonly EventAggregator EventAggregator;
-        public readonly WeakReference TargetObjet;
+        public readonly WeakReference TargetObject;
         public readonly bool IsStatic;
 
         private bool isDisposed;
 
-        public Subscription(Action<Tmessage> action, EventAggregator eventAggregator)
+        public Subscription(Action<TMessage> action, EventAggregator eventAggregator)
         {
             MethodInfo = action.Method;
             // A null target means a static method, which is rebuilt without an instance.
             if (action.Target == null)
                 IsStatic = true;
-            TargetObjet = new WeakReference(action.Target);
+            TargetObject = new WeakReference(action.Target);
             EventAggregator = eventAggregator;
         }
         /// <summary>
@@ -38,17 +38,17 @@ namespace DorraRo.Helpers
 
         public void Dispose()
         {            
-            EventAggregator.UnSbscribe(this);
+            EventAggregator.Unsubscribe(this);
             isDisposed = true;
         }
 
-        public Action<Tmessage> CreatAction()
+        public Action<TMessage> CreateAction()
         {            
             // Returns null once the target is collected, and Publish then skips it.
-            if (TargetObjet.Target != null && TargetObjet.IsAlive)
-                return (Action<Tmessage>)Delegate.CreateDelegate(typeof(Action<Tmessage>), TargetObjet.Target, MethodInfo);
+            if (TargetObject.Target != null && TargetObject.IsAlive)
+                return (Action<TMessage>)Delegate.CreateDelegate(typeof(Action<TMessage>), TargetObject.Target, MethodInfo);
             else if (IsStatic)
-                return (Action<Tmessage>)Delegate.CreateDelegate(typeof(Action<Tmessage>), MethodInfo);
+                return (Action<TMessage>)Delegate.CreateDelegate(typeof(Action<TMessage>), MethodInfo);
             else
                 return null;
         }
@@ -84,7 +84,7 @@ namespace DorraRo.Helpers
                 }
                 foreach (Subscription<TMessageType> subscription in listSubscriptions)
                 {
-                    var action = subscription.CreatAction();
+                    var action = subscription.CreateAction();
                     if (action == null)
                         subscription.Dispose();
                     action?.Invoke(message);
@@ -112,7 +112,7 @@ namespace DorraRo.Helpers
             }
             return res;
         }
-        public void UnSbscribe<TMessageType>(Subscription<TMessageType> subscription)
+        public void Unsubscribe<TMessageType>(Subscription<TMessageType> subscription)
         {
             var messageType = typeof(TMessageType);
             bool subscribed;

@@ -30,12 +30,12 @@ namespace DorraRo.Helpers
 
         private void Notification_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            EmailTrackingDetail logger = new EmailTrackingDetail(string.Empty);
-            logger.CheckNotifications();
+            EmailTrackingDetail trackingForm = new EmailTrackingDetail(string.Empty);
+            trackingForm.CheckNotifications();
             // Opens the first entry of the refreshed collection, not necessarily the one shown in
             // the window.
-            TrackingDetail detail = logger.GetTrackingCollection().First();
-            logger.ViewEmail(detail.ClientExtId, detail.Code, 0);
+            TrackingDetail detail = trackingForm.GetTrackingCollection().First();
+            trackingForm.ViewEmail(detail.ClientExtId, detail.Code, 0);
             _notification.Close();
         }
 
@@ -51,11 +51,11 @@ namespace DorraRo.Helpers
         {
             try
             {
-                var r = await CheckNotifications();
-                var item = r.ItemCount;
+                var trackingItems = await CheckNotifications();
+                var itemCount = trackingItems.ItemCount;
                 // The first successful tick only records a baseline, because _itemCount starts at
                 // 0; a rise from 0 never shows a window.
-                if (_itemCount > 0 && item > _itemCount)
+                if (_itemCount > 0 && itemCount > _itemCount)
                 {
                     try
                     {
@@ -63,7 +63,7 @@ namespace DorraRo.Helpers
                         _notification.MouseLeftButtonDown += Notification_MouseLeftButtonDown;
                         // The first tracking detail is treated as the newest open shown in the
                         // window.
-                        var trackingObject = r.TrackingDetails.FirstOrDefault();
+                        var trackingObject = trackingItems.TrackingDetails.FirstOrDefault();
 
                         _notification.SetParameter(trackingObject.Subject,
                             trackingObject.Recipients, GetLocation(trackingObject), GetDate(trackingObject));
@@ -77,7 +77,7 @@ namespace DorraRo.Helpers
                 }
                 // The count is stored even when no window was shown, so each rise triggers one
                 // notification only.
-                _itemCount = item;              
+                _itemCount = itemCount;              
             }
             catch (Exception ex)
             {

@@ -17,11 +17,11 @@ namespace DorraRo.Helpers
         public static IWelnelorAPI _welnelorApi = IWelnelorAPIFactory.GetAPI();
         public static async Task<List<EmailDetailInfo>> GetEmailInfo(string requestString, List<CompanyNameAndEmailModel> separetedList)
         {
-            var request = await _welnelorApi.GetEmailDetailInfo(requestString);
+            var requestResult = await _welnelorApi.GetEmailDetailInfo(requestString);
 
-            if (request.IsSuccess)
+            if (requestResult.IsSuccess)
             {
-                var res = (await request.Result()).ToList();
+                var res = (await requestResult.Result()).ToList();
                 res.ForEach(e =>
                 {
                     // Matches each returned address to a parsed line ignoring case; an address
@@ -48,16 +48,16 @@ namespace DorraRo.Helpers
             CompanyNameAndEmailModel res = new CompanyNameAndEmailModel {LineNumber = lineNumber};
             try
             {
-                var emailArray = line.Split('\t', ' ')
+                var words = line.Split('\t', ' ')
                     .ToList();
-                var indexOfEmailAddress = emailArray.IndexOf(emailArray.FirstOrDefault(t => t.Contains("@")));
+                var indexOfEmailAddress = words.IndexOf(words.FirstOrDefault(t => t.Contains("@")));
                 // With no "@" the index is -1 and this throws, which marks the result as IsError.
-                res.Email = emailArray[indexOfEmailAddress];
+                res.Email = words[indexOfEmailAddress];
             
-                if ((indexOfEmailAddress != -1) && (indexOfEmailAddress + 1 < emailArray.Count))
+                if ((indexOfEmailAddress != -1) && (indexOfEmailAddress + 1 < words.Count))
                 {
                     res.CompanyName =
-                            emailArray.Skip(indexOfEmailAddress+1)
+                            words.Skip(indexOfEmailAddress+1)
                             .Aggregate((a, b) => b != string.Empty?a + " " + b: a+b)
                             .TrimEnd();                    
                 }
@@ -80,14 +80,14 @@ namespace DorraRo.Helpers
             var requestSring = string.Empty;
             try
             {
-                var emailArray = line.Split('\t', ' ')
+                var words = line.Split('\t', ' ')
                     .ToList();
-                var indexOfEmailAddress = emailArray.IndexOf(emailArray.FirstOrDefault(t => t.Contains("@")));
+                var indexOfEmailAddress = words.IndexOf(words.FirstOrDefault(t => t.Contains("@")));
 
                 if (indexOfEmailAddress != -1)
                 {
                     requestSring =
-                        emailArray.Take(indexOfEmailAddress + 1)
+                        words.Take(indexOfEmailAddress + 1)
                             .Aggregate((a, b) => a.Replace('\t', ' ') + " " + b.Replace('\t', ' '));
                 }
             }

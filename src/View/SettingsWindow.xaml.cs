@@ -26,9 +26,9 @@ namespace DorraRo.View
             RegistryKey key = Registry.CurrentUser.OpenSubKey("Welnelor", RegistryKeyPermissionCheck.ReadWriteSubTree, System.Security.AccessControl.RegistryRights.FullControl);
             if (key != null)
             {
-                Object obj = key.GetValue("isCheckUpdate");
-                if (obj != null)
-                    AddinModule.CurrentInstance.isCheckUpdate = Convert.ToBoolean(obj);
+                Object storedValue = key.GetValue("isCheckUpdate");
+                if (storedValue != null)
+                    AddinModule.CurrentInstance.isCheckUpdate = Convert.ToBoolean(storedValue);
                 key.Close();
             }
             else
@@ -65,16 +65,16 @@ namespace DorraRo.View
             EmailTaking.ApplyButton.Content = "Applying...";
             // IsChecked is a nullable bool. Comparing with true maps both null (indeterminate) and
             // false to false.
-            AddinModule.CurrentInstance.isEmailTrack = (bool)(EmailTaking.On.IsChecked == true);
+            AddinModule.CurrentInstance.isEmailTrack = EmailTaking.On.IsChecked == true;
             AddinModule.CurrentInstance.isCheckUpdate = checkBox.IsChecked == true;
-            AddinModule.CurrentInstance.isShowPanel = (bool)(EmailTaking.show.IsChecked == true);
-            AddinModule.CurrentInstance.IsEnableNotifications = (bool)(EmailTaking.NotificationsOn.IsChecked == true);
+            AddinModule.CurrentInstance.isShowPanel = EmailTaking.show.IsChecked == true;
+            AddinModule.CurrentInstance.IsEnableNotifications = EmailTaking.NotificationsOn.IsChecked == true;
             // The two profile flags can only be stored when a profile was loaded. Otherwise they
             // are dropped, and a fresh profile is requested further down.
             if (WelnelorConfig.EmailProfileModel != null)
             {
-                WelnelorConfig.EmailProfileModel.AddUnsubscribeLink = (bool)(EmailTaking.UnsubscribeOn.IsChecked == true);
-                WelnelorConfig.EmailProfileModel.AddAddress = (bool)(EmailTaking.AddressOn.IsChecked == true);
+                WelnelorConfig.EmailProfileModel.AddUnsubscribeLink = EmailTaking.UnsubscribeOn.IsChecked == true;
+                WelnelorConfig.EmailProfileModel.AddAddress = EmailTaking.AddressOn.IsChecked == true;
             }
             AddinModule.CurrentInstance.ChangeTrackEmailImage();
             RegistryKey key = Registry.CurrentUser.OpenSubKey("Welnelor", RegistryKeyPermissionCheck.ReadWriteSubTree, System.Security.AccessControl.RegistryRights.FullControl);

@@ -76,20 +76,20 @@ namespace DorraRo.ViewModel
                 var getString = FilterByView(extID);
                 if(ObjectItem.Contains("Contact"))
                 {
-                    List<ContactRequest> vl = WelnelorRequest.GetObjectList<ContactRequest>(getString);
-                    if (vl != null)
+                    List<ContactRequest> contacts = WelnelorRequest.GetObjectList<ContactRequest>(getString);
+                    if (contacts != null)
                     {
-                        vl.ForEach(x => this.EmailListToDisplay.Add(new EmailViewModel { Email = x.email, Name = x.name, CompanyName = x.company}));
-                        vl.ForEach(x => this.EmailList.Add(new EmailViewModel { Email = x.email, Name = x.name, CompanyName = x.company }));
+                        contacts.ForEach(x => this.EmailListToDisplay.Add(new EmailViewModel { Email = x.email, Name = x.name, CompanyName = x.company}));
+                        contacts.ForEach(x => this.EmailList.Add(new EmailViewModel { Email = x.email, Name = x.name, CompanyName = x.company }));
                     }
                 }
                 else if(ObjectItem.Contains("Lead"))
                 {
-                    List<LeadRequest> vl = WelnelorRequest.GetObjectList<LeadRequest>(getString);
-                    if (vl != null)
+                    List<LeadRequest> leads = WelnelorRequest.GetObjectList<LeadRequest>(getString);
+                    if (leads != null)
                     {
-                        vl.ForEach(x => this.EmailListToDisplay.Add(new EmailViewModel { Email = x.email, Name = x.name, CompanyName = x.company }));
-                        vl.ForEach(x => this.EmailList.Add(new EmailViewModel { Email = x.email, Name = x.name, CompanyName = x.company }));
+                        leads.ForEach(x => this.EmailListToDisplay.Add(new EmailViewModel { Email = x.email, Name = x.name, CompanyName = x.company }));
+                        leads.ForEach(x => this.EmailList.Add(new EmailViewModel { Email = x.email, Name = x.name, CompanyName = x.company }));
                     }
                 }
             }
@@ -105,15 +105,15 @@ namespace DorraRo.ViewModel
             {
                 case EmailListEnum.Leads:
                     {
-                        var tmp = EmailList.Skip((currentPage - 1) * Constant.LEADS_CONTACTS_PER_PAGE).Take(Constant.LEADS_CONTACTS_PER_PAGE).ToList();
+                        var leadRows = EmailList.Skip((currentPage - 1) * Constant.LEADS_CONTACTS_PER_PAGE).Take(Constant.LEADS_CONTACTS_PER_PAGE).ToList();
                         // Copies IsChecked along with the other fields, so a ticked row stays
                         // ticked when you page back to it.
-                        tmp.ForEach(x => this.EmailListToDisplay.Add(new EmailViewModel { Email = x.Email, Name = x.Name, CompanyName = x.CompanyName, IsChecked = x.IsChecked }));
+                        leadRows.ForEach(x => this.EmailListToDisplay.Add(new EmailViewModel { Email = x.Email, Name = x.Name, CompanyName = x.CompanyName, IsChecked = x.IsChecked }));
                     }
                     break;
                 case EmailListEnum.Contacts:
-                    var tmp_ = EmailList.Skip((currentPage - 1) * Constant.LEADS_CONTACTS_PER_PAGE).Take(Constant.LEADS_CONTACTS_PER_PAGE).ToList();
-                    tmp_.ForEach(x => this.EmailListToDisplay.Add(new EmailViewModel { Email = x.Email, Name = x.Name, CompanyName = x.CompanyName, IsChecked = x.IsChecked }));
+                    var contactRows = EmailList.Skip((currentPage - 1) * Constant.LEADS_CONTACTS_PER_PAGE).Take(Constant.LEADS_CONTACTS_PER_PAGE).ToList();
+                    contactRows.ForEach(x => this.EmailListToDisplay.Add(new EmailViewModel { Email = x.Email, Name = x.Name, CompanyName = x.CompanyName, IsChecked = x.IsChecked }));
                     break;
                 default:
                     break;
